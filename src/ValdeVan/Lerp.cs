@@ -1,0 +1,508 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System;
+
+namespace ValdeVan {
+	/// <summary>
+	/// The main Lerp class. Basicly allocates the lerps to do what they are going to do..
+	/// </summary>
+	public class Lerp : MonoBehaviour {
+		private static GameObject Factory;
+			public static List<LerpV> InactiveLerpV = new List<LerpV>();
+			public static List<LerpS> InactiveLerpS = new List<LerpS>();
+			public static List<LerpT> InactiveLerpT = new List<LerpT>();
+			
+			//This allocats the type that you need.
+			private static LerpV TempValue;
+			private static LerpS TempString;
+			private static LerpT TempTransform;
+
+			//These types are used with reseved lerps. They allow for pre reserved lerps to start, /regardless/ of the data type.
+			private static readonly Type[] AllowedTypes = {typeof(Boolean), typeof(Int32), typeof(Single), typeof(Double), typeof(Vector2), typeof(Vector3), typeof(Vector4), typeof(Quaternion), typeof(Color) };
+
+		/// <summary>
+		/// Takes the first pooled worker of the asked kind into the matching Temp field, adding a
+		/// new component to the factory object when the pool is empty. 0 is value, 1 is transform,
+		/// 2 is string.
+		/// </summary>
+		private static void GetLerp(int WhatAreWeAskingFor) {
+				// Clearing all three first means only the asked-for Temp field is non-null
+				// afterwards.
+				TempValue = null;TempTransform = null;TempString = null;	//Reset Temperal files
+				switch(WhatAreWeAskingFor){
+					case 0: //Val
+						if (InactiveLerpV.Count == 0) { InactiveLerpV.Add(Factory.AddComponent<LerpV>());}
+							TempValue = InactiveLerpV[0];
+							InactiveLerpV.Remove(InactiveLerpV[0]);
+						break;
+					case 1: //Transform
+						if (InactiveLerpT.Count == 0) { InactiveLerpT.Add(Factory.AddComponent<LerpT>());}
+							TempTransform = InactiveLerpT[0];
+							InactiveLerpT.Remove(InactiveLerpT[0]);
+						break;
+					case 2: //String
+							if(InactiveLerpS.Count == 0) { InactiveLerpS.Add(Factory.AddComponent<LerpS>()); }
+							TempString = InactiveLerpS[0];
+							InactiveLerpS.Remove(InactiveLerpS[0]);
+						break;
+				}
+			}
+		    /// <summary>
+		    /// The factory object is made once, kept across scene loads and hidden from the
+		    /// hierarchy; every public entry point goes through here before touching a Temp field.
+		    /// </summary>
+		    private static void CheckFactorySpawned(int WhatIsIt){
+					if (Factory == null) {
+							Factory = new GameObject();
+							Factory.name = "The ValdeVan";
+							Factory.AddComponent<Lerp>();
+							DontDestroyOnLoad(Factory);
+							Factory.hideFlags = HideFlags.HideAndDontSave;
+					}
+					GetLerp(WhatIsIt);
+			}
+
+		    /// <summary>
+		    /// Values arrive as their ToString text and are parsed back, so precision is limited to
+		    /// what ToString printed and parsing follows the current culture.
+		    /// </summary>
+		    private static void MapData<T>(string StartValue, string EndValue, Action<T> A, LerpSettings[] Options){
+                T TempDataForType = default(T);
+                // T is always a struct here, so default(T) is boxed and GetType returns T itself
+                // rather than throwing on null.
+                Type TypeCollect = TempDataForType.GetType();		 //Get The Type of Value.
+					SetAction(TempValue, A, TypeCollect);			 //Set the Action to Call.
+					ValdeVan.Lerp.ApplyOptions(Options);			 //Apply the Options.
+
+				//DataAssignment. Ina way generic lerps are necessary due to this, the fact that the requested types must be assigned /before/ the lerp data must be allocated.
+				if (TypeCollect == AllowedTypes[0] || TypeCollect == AllowedTypes[1] || TypeCollect == AllowedTypes[2] || TypeCollect == AllowedTypes[3]) { //Single Value
+							switch (Type.GetTypeCode(TypeCollect)) {
+								case TypeCode.Boolean:
+									TempValue.LerpData.startBool = bool.Parse(StartValue);
+									TempValue.LerpData.endBool = bool.Parse(EndValue);
+									break;
+								case TypeCode.Int32:
+									TempValue.LerpData.startInt = int.Parse(StartValue);
+									TempValue.LerpData.endInt = int.Parse(EndValue);
+									break;
+								case TypeCode.Single:
+									TempValue.LerpData.startFloat = float.Parse(StartValue);
+									TempValue.LerpData.endFloat = float.Parse(EndValue);
+									break;
+								case TypeCode.Double:
+									TempValue.LerpData.startDouble = double.Parse(StartValue);
+									TempValue.LerpData.endDouble = double.Parse(EndValue);
+									break;
+							}
+						}else { //MultiValue
+								int StartOffset = 1;
+								int	EndOffset = 2;
+						       if (TypeCollect == AllowedTypes[8]) { //Color, only because Color ridiculously Color.ToString();
+											StartOffset = 5;
+											EndOffset = 6;
+						       }
+								// The substring drops the surrounding brackets of the ToString
+								// output: one character each side for vectors and quaternions, and
+								// the "RGBA(" prefix plus ")" for Color. For "(1.0, 2.0)" with
+								// offsets 1 and 2 this leaves "1.0, 2.0".
+								string[] StartArray = StartValue.Substring(StartOffset, StartValue.Length - EndOffset).Split(',');
+								string[] EndArray = EndValue.Substring(StartOffset, EndValue.Length - EndOffset).Split(',');
+							
+								// Components past the second default to 0, so a Vector2 string
+								// fills only X and Y and Vector3 leaves W at 0.
+								float Z1 = 0; float W1 = 0;
+								float X2 = float.Parse(StartArray[0]); float Y2 = float.Parse(StartArray[1]);
+						       if (StartArray.Length > 2) {
+													Z1 = float.Parse(StartArray[2]);
+                                        } if (StartArray.Length > 3) {
+													W1 = float.Parse(StartArray[3]);
+								}
+								float X3 = float.Parse(EndArray[0]); float Y3 = float.Parse(EndArray[1]);
+								float Z2 = 0; float W2 = 0;
+								if (EndArray.Length > 2) {
+									Z2 = float.Parse(EndArray[2]);
+								} if (EndArray.Length > 3) {
+									W2 = float.Parse(EndArray[3]);
+								}
+
+                       if (TypeCollect == AllowedTypes[4]) { //Vector2
+									TempValue.LerpData.startVector2 = new Vector2(X2, Y2);
+									TempValue.LerpData.endVector2 = new Vector2(X3, Y3);
+                       //Vector3, needed for transform related lerps.
+                       }else if (TypeCollect == AllowedTypes[5]) {   
+									TempValue.LerpData.startVector3 = new Vector3(X2, Y2, Z1);
+									TempValue.LerpData.endVector3 = new Vector3(X3, Y3, Z2);
+                       }else if (TypeCollect == AllowedTypes[6]) { //Vector4
+									TempValue.LerpData.startVector4 = new Vector4(X2, Y2, Z1, W1);
+									TempValue.LerpData.endVector4 = new Vector4(X3, Y3, Z2, W2);
+							}else if (TypeCollect == AllowedTypes[7]) { //Quaternion
+									TempValue.LerpData.startQuaternion = new Quaternion(X2, Y2, Z1, W1);
+									TempValue.LerpData.endQuaternion = new Quaternion(X3, Y3, Z2, W2);
+							}else if (TypeCollect == AllowedTypes[8]) { //For the love of god why?
+									TempValue.LerpData.startColour = new Color(X2, Y2, Z1, W1);
+									TempValue.LerpData.endColour = new Color(X3, Y3, Z2, W2);							
+							}
+						}
+			}
+
+		    private static void SetAction<T>(LerpV Lerp, Action<T> A, Type TypeOf){
+						//Checks if the Lerp is Valid
+						if (Lerp != null && A != null) {
+								//Apply The Action to the Lerp Depending on the Type.
+													if(TypeOf == AllowedTypes[0]){Lerp.LerpData.returnBool = A as Action<Boolean>;}
+										if (TypeOf == AllowedTypes[1]) { Lerp.LerpData.returnInt = A as Action<Int32>;}
+										if (TypeOf == AllowedTypes[2]) { Lerp.LerpData.returnFloat = A as Action<Single>;}
+										if (TypeOf == AllowedTypes[3]) { Lerp.LerpData.returnDouble = A as Action<Double>;}
+										if (TypeOf == AllowedTypes[4]) { Lerp.LerpData.returnVector2 = A as Action<Vector2>;}
+										if (TypeOf == AllowedTypes[5]) { Lerp.LerpData.returnVector3 = A as Action<Vector3>;}
+										if (TypeOf == AllowedTypes[6]) { Lerp.LerpData.returnVector4 = A as Action<Vector4>;}
+										if (TypeOf == AllowedTypes[7]) { Lerp.LerpData.returnQuaternion = A as Action<Quaternion>;}
+										if (TypeOf == AllowedTypes[8]) { Lerp.LerpData.returnColour = A as Action<Color>;}
+						}
+			}
+		    /// <summary>
+		    /// Options apply in array order, so a later option of the same kind overwrites an
+		    /// earlier one. Options must not be null, since its Length is read.
+		    /// </summary>
+		    private static void ApplyOptions(LerpSettings[] Options){
+							for (int I = 0; I < Options.Length; I++) {	//Apply All Options
+									switch (Options[I].WhatDoesItSet) {
+										case LerpSettings.Setting.Actions:
+											TempValue.LerpEndFunction = Options[I].A1;
+											TempValue.RewindEndFunction = Options[I].A2;
+												// Giving a rewind end action turns rewinding on by
+												// itself.
+												if (TempValue.RewindEndFunction != null) {
+														TempValue.RewindEnabled = true;
+												}
+											break;
+
+										case LerpSettings.Setting.Interpolation:
+											TempValue.Interpolation = Options[I].Interpolation;
+											TempValue.LerpCurve = Options[I].LerpCurve;
+											break;
+
+										case LerpSettings.Setting.Flicker:
+											TempValue.FlickerData.MinNumber = Options[I].FMin;
+											TempValue.FlickerData.MaxNumber = Options[I].FMax;
+											TempValue.FlickerData.MinCurve = Options[I].FlickerMin;
+											TempValue.FlickerData.MaxCurve = Options[I].FlickerMax;
+											TempValue.FlickerData.TypeOfFlicker = Options[I].FlickerSamplingType;
+											TempValue.FlickerData.FlickerOnNormal = Options[I].FlickerOnLerp;
+											TempValue.FlickerData.FlickerOnRewind = Options[I].FlickerOnRewind;
+											break;
+
+										case LerpSettings.Setting.Rewind:
+											TempValue.RewindEnabled = Options[I].RewindAllowed;
+											TempValue.StartDelay = Options[I].SDelay;
+											TempValue.EndDelay = Options[I].EDelay;
+											break;
+
+										case LerpSettings.Setting.Speed:
+											TempValue.UseSpeed = true;
+											break;
+
+										case LerpSettings.Setting.Looping:
+											TempValue.TypeOfLoop = Options[I].TypeOfLoop;
+											// Only loop types 2 and 4 rewind; this overrides any
+											// earlier Rewind option.
+											TempValue.RewindEnabled = (Options[I].TypeOfLoop == 2 || Options[I].TypeOfLoop == 4);
+											TempValue.NumberOfLoops = Options[I].NumberOfLoops;
+											TempValue.SplitLoops = Options[I].SplitLoops;
+											break;
+
+										case LerpSettings.Setting.Optimization:
+											// Optimization also writes TypeOfLoop, so placed after
+											// Looping it resets the loop type to 0.
+											TempValue.TypeOfLoop = Options[I].TypeOfLoop;
+											TempValue.DoesCheckMoreThanOneType = Options[I].DoesCheckMoreThanOneType;
+											TempValue.DoesCheckTarget = Options[I].DoesCheckTarget;
+											break;
+								}
+							}
+			}
+
+			//Start Functions
+						//Reserve the Lerps //v,//s,//t
+		    public static LerpV ReserveV(){
+						ValdeVan.Lerp.CheckFactorySpawned(0);
+							TempValue.isReserved = true;
+							InactiveLerpV.Remove(TempValue);
+							return TempValue;
+				}
+			public static LerpS ReserveS() {
+						ValdeVan.Lerp.CheckFactorySpawned(2);
+							TempString.isReserved = true;
+							InactiveLerpS.Remove(TempString);
+							return TempString;
+			}
+			public static LerpT ReserveT() {
+					ValdeVan.Lerp.CheckFactorySpawned(1);
+						TempTransform.isReserved = true;
+						InactiveLerpT.Remove(TempTransform);
+						return TempTransform;
+			}
+
+						//Return the Lerps
+			    public static void Return(LerpV Lerp, bool HasBeenReset){
+						// The Contains check keeps a worker from being pooled twice when Return is
+						// called again.
+						if (!ValdeVan.Lerp.InactiveLerpV.Contains(Lerp)) {
+							Lerp.isReserved = false;
+							// Callers coming from Reset pass true so Reset is not run a second
+							// time.
+							if (!HasBeenReset) {
+									Lerp.pause();
+									Lerp.Reset();
+							}
+							ValdeVan.Lerp.InactiveLerpV.Add(Lerp);
+						}
+				}
+			    public static void Return(LerpS Lerp, bool HasBeenReset){
+						if (!ValdeVan.Lerp.InactiveLerpS.Contains(Lerp)) {
+							Lerp.isReserved = false;
+							if (!HasBeenReset) {
+									Lerp.pause();
+									Lerp.Reset();
+							}
+							if (!ValdeVan.Lerp.InactiveLerpS.Contains(Lerp)) {
+								ValdeVan.Lerp.InactiveLerpS.Add(Lerp);
+							}
+						}
+				}
+			    public static void Return(LerpT Lerp, bool HasBeenReset) {
+						if (!ValdeVan.Lerp.InactiveLerpT.Contains(Lerp)) {
+							Lerp.isReserved = false;
+							if (!HasBeenReset) {
+									Lerp.pause();
+									Lerp.Reset();
+							}
+							ValdeVan.Lerp.InactiveLerpT.Add(Lerp);
+						}
+					}
+
+						/*      Use These      */
+
+						//Main Lerps
+			    public static void Start<T>(T startValue, T endValue, float TimeToTake, Action<T> Progress, params LerpSettings[] Options) where T : struct{
+						ValdeVan.Lerp.CheckFactorySpawned(0);
+						int TempType = 0;
+						    Type T1 = startValue.GetType();
+						for (int i = 0; i < AllowedTypes.Length; i++) {
+								if (T1 == AllowedTypes[i]) {
+										// TypeToLerp is taken as the AllowedTypes index plus one,
+										// so the enum order must match the array; an unlisted type
+										// leaves 0. Setting i to 100 ends the loop on the first
+										// match.
+										TempType = i + 1;
+										i = 100;
+								}
+						}
+						TempValue.TimeToTake = TimeToTake;
+						TempValue.UseSpeed = false;
+						// MapData runs after TimeToTake and UseSpeed are set, so a Speed option
+						// applied inside it turns UseSpeed back on.
+						MapData(startValue.ToString(), endValue.ToString(), Progress, Options);
+						TempValue.TypeToBeLerped = (TypeToLerp)TempType;
+						TempValue.start();
+					}
+
+						//String Lerps
+			    public static void String(string startValue, string endValue, float TimeToTake, Action<string> Progress, bool TypeOutOutput){
+						ValdeVan.Lerp.CheckFactorySpawned(2);
+						TempString.TimeToTake = TimeToTake;
+						TempString.StartString = startValue;
+						TempString.EndString = endValue;
+						TempString.returnString = Progress;
+						TempString.TypeStringOut = TypeOutOutput;
+						TempString.SamplingType = LerpS.TypeOfSampling.FromStrings;
+						TempString.start();
+					}
+			public static void String(string startValue, string endValue, float TimeToTake, Action<string> Progress, bool TypeOutOutput, Char[] Pool, bool EnforceRandomness) {
+					ValdeVan.Lerp.CheckFactorySpawned(2);
+					TempString.TimeToTake = TimeToTake;
+					TempString.StartString = startValue;
+					TempString.EndString = endValue;
+					TempString.returnString = Progress;
+					TempString.TypeStringOut = TypeOutOutput;
+					TempString.SamplingType = LerpS.TypeOfSampling.FromPool;
+					TempString.EnforceRandomness = EnforceRandomness;
+					TempString.PoolOfCharactersToUse = Pool;
+					TempString.start();
+					}
+			public static void String(string startValue, string endValue, float TimeToTake, Action<string> Progress, bool TypeOutOutput, Char[] Pool, bool EnforceRandomness, LerpS.TypeOfSampling TypeOfSampling, Action ActionOnLerpEnd) {
+					ValdeVan.Lerp.CheckFactorySpawned(2);
+					TempString.TimeToTake = TimeToTake;
+					TempString.StartString = startValue;
+					TempString.EndString = endValue;
+					TempString.returnString = Progress;
+					TempString.TypeStringOut = TypeOutOutput;
+					TempString.SamplingType = TypeOfSampling;
+					TempString.EnforceRandomness = EnforceRandomness;
+					TempString.PoolOfCharactersToUse = Pool;
+					TempString.LerpEndFunction = ActionOnLerpEnd;
+					TempString.start();
+					}
+
+						//Triggers
+			    public static void Trigger(float TimeToTake, params LerpSettings[] Options){
+						ValdeVan.Lerp.CheckFactorySpawned(0);
+						ValdeVan.Lerp.ApplyOptions(Options);
+						TempValue.TimeToTake = TimeToTake;
+						TempValue.UseSpeed = false;
+							TempValue.TypeToBeLerped = TypeToLerp.None;
+						TempValue.start();
+				}
+				public static void Trigger(float TimeToTake, Action ActionToDo){
+						ValdeVan.Lerp.CheckFactorySpawned(0);
+							TempValue.LerpEndFunction = ActionToDo;
+							TempValue.TimeToTake = TimeToTake;
+							TempValue.UseSpeed = false;
+							TempValue.TypeToBeLerped = TypeToLerp.None;
+							TempValue.start();
+				}
+
+						//Misc
+			    public static void Texture(Texture StartTexture, Texture EndTexture, float TimeToTake, Action<Texture> Progress, params LerpSettings[] Options){
+						ValdeVan.Lerp.CheckFactorySpawned(0);
+						ValdeVan.Lerp.ApplyOptions(Options);
+							TempValue.LerpData.startTexture = StartTexture;
+							TempValue.LerpData.endTexture = EndTexture;
+							TempValue.LerpData.returnTexture = Progress;
+							TempValue.TimeToTake = TimeToTake;
+							TempValue.TypeToBeLerped = TypeToLerp.Texture;
+						TempValue.start();
+				}
+				public static void Curve(AnimationCurve StartCurve, AnimationCurve EndCurve, float TimeToTake, Action<AnimationCurve> Progress, params LerpSettings[] Options){
+						ValdeVan.Lerp.CheckFactorySpawned(0);
+						ValdeVan.Lerp.ApplyOptions(Options);
+							TempValue.LerpData.startCurve = StartCurve;
+							TempValue.LerpData.endCurve = EndCurve;
+							TempValue.LerpData.returnCurve = Progress;
+							TempValue.TimeToTake = TimeToTake;
+							TempValue.TypeToBeLerped = TypeToLerp.Curve;
+						TempValue.start();
+				}
+
+						/* Extra Functions*/
+			    public static void Insert(LerpV Lerp){ 
+							InactiveLerpV.Insert(0, Lerp);
+				}
+			public static void Insert(LerpS Lerp){ 
+					InactiveLerpS.Insert(0, Lerp);
+				}
+			    /// <summary>
+			    /// FunctionToRun is expected to start a lerp, which then picks up the inserted
+			    /// worker.
+			    /// </summary>
+			    public static void InsertAndStart(LerpV Lerp, Action FunctionToRun){
+					InactiveLerpV.Insert(0, Lerp);
+					if(FunctionToRun != null){
+						FunctionToRun.Invoke();
+					}
+				}
+			public static void InsertAndStart(LerpS Lerp, Action FunctionToRun) {
+					InactiveLerpS.Insert(0, Lerp);
+					if (FunctionToRun != null) {
+						FunctionToRun.Invoke();
+					}
+				}
+
+
+						/*   Start Lerps  */
+			    //Generic Float/Vector
+			    public static void StartReservedV(LerpV Lerp){ 
+							Lerp.start();
+				}
+			    /// <summary>
+			    /// The TypeHelper value is used only for its type, to pick which return action is
+			    /// set.
+			    /// </summary>
+			    public static void StartReservedV<T>(LerpV Lerp, Action<T> Progress, T TypeHelper, params LerpSettings[] Options) where T : struct {
+						T TypeHelperZ = TypeHelper;
+						Type TypeOf = TypeHelperZ.GetType();
+						SetAction<T>(Lerp, Progress, TypeOf);
+						// ApplyOptions writes to TempValue, not to Lerp, so these options go to
+						// whichever value worker was last taken.
+						ValdeVan.Lerp.ApplyOptions(Options); //Apply Options.
+							Lerp.start();
+					
+				}
+				
+				//String
+	            public static void StartReservedS(LerpS Lerp){
+						Lerp.start();
+					}
+
+			public static void StartReservedS(LerpS Lerp, Action<string> Progress) {
+					Lerp.returnString = Progress;
+					Lerp.start();
+				}
+
+				//Transform
+			    public static void StartReservedT(LerpT Lerp){
+						Lerp.start();
+					}
+			public static void StartReservedT(LerpT Lerp, Transform ObjectToLerp) {
+					Lerp.Target = ObjectToLerp;
+					Lerp.start();
+				}
+
+		}
+        
+		/* Extra Settings */
+
+
+		//Option takes the options you pick and turns them into the class LerpSettings.
+		public class LerpSettings {
+					public Setting WhatDoesItSet;
+				public enum Setting {
+					Actions,
+					Interpolation,
+					Flicker,
+					Rewind,
+					Speed,
+					Looping,
+					Optimization
+				}
+
+				public Action A1;
+				public Action A2;
+
+					public TypeOfInterpolation Interpolation;
+					public AnimationCurve LerpCurve;
+
+					public AnimationCurve FlickerMax;
+					public AnimationCurve FlickerMin;
+					public FlickerType FlickerSamplingType;
+					public float FMin, FMax, SDelay, EDelay;
+					public bool FlickerOnLerp, FlickerOnRewind, RewindAllowed, SplitLoops;
+					
+					public bool DoesCheckMoreThanOneType;
+					public bool DoesCheckTarget;
+					public int TypeOfLoop, NumberOfLoops;
+			}
+
+		public class Option{
+				//Actions 0
+				public static LerpSettings Actions(Action ActionOnLerpEnd, Action ActionOnRewindEnd) { return new LerpSettings { A1 = ActionOnLerpEnd, A2 = ActionOnRewindEnd , WhatDoesItSet = LerpSettings.Setting.Actions }; }
+				//Interpolation 1
+				public static LerpSettings Interpolation(TypeOfInterpolation Interpolation) {return new LerpSettings {Interpolation = Interpolation == TypeOfInterpolation.CustomCurveDriven ? TypeOfInterpolation.Lerp : Interpolation, LerpCurve = null, WhatDoesItSet = LerpSettings.Setting.Interpolation }; }
+				public static LerpSettings Interpolation(AnimationCurve Curve){ return new LerpSettings { Interpolation = TypeOfInterpolation.CustomCurveDriven, LerpCurve = Curve, WhatDoesItSet = LerpSettings.Setting.Interpolation }; }
+				//Flicker 2
+				public static LerpSettings Flicker(float Minimum, float Maximun, bool FlickerOnLerp, bool FlickerOnRewind) {return new LerpSettings { FMin = Minimum, FMax = Maximun, FlickerOnLerp = FlickerOnLerp, FlickerOnRewind = FlickerOnRewind, FlickerSamplingType = FlickerType.ConstantAndConstant, WhatDoesItSet = LerpSettings.Setting.Flicker }; }
+				public static LerpSettings Flicker(AnimationCurve MinimumCurve, AnimationCurve MaximunCurve, bool FlickerOnLerp, bool FlickerOnRewind){return new LerpSettings { FlickerMin = MinimumCurve, FlickerMax = MaximunCurve, FlickerOnLerp = FlickerOnLerp, FlickerOnRewind = FlickerOnRewind, FlickerSamplingType = FlickerType.CurveAndCurve , WhatDoesItSet = LerpSettings.Setting.Flicker};}
+				public static LerpSettings Flicker(float Minimum, float Maximun, AnimationCurve MinimumCurve, AnimationCurve MaximunCurve, bool FlickerOnLerp, bool FlickerOnRewind, FlickerType SamplingType){return new LerpSettings { FMin = Minimum, FMax = Maximun, FlickerMin = MinimumCurve, FlickerMax = MaximunCurve, FlickerOnLerp = FlickerOnLerp, FlickerOnRewind = FlickerOnRewind, FlickerSamplingType = SamplingType, WhatDoesItSet = LerpSettings.Setting.Flicker };}
+				//Rewind 3
+				public static LerpSettings Rewind() {return new LerpSettings { RewindAllowed = true, SDelay = 0, EDelay =  0, WhatDoesItSet = LerpSettings.Setting.Rewind }; } //Two Way Ping Pong
+				public static LerpSettings Rewind(bool RewindAllowed, float StartDelay, float EndDelay) {return new LerpSettings { RewindAllowed = RewindAllowed, SDelay = StartDelay, EDelay = EndDelay, WhatDoesItSet = LerpSettings.Setting.Rewind }; }
+				//Speed 4
+				public static LerpSettings UseSpeed() {return new LerpSettings { WhatDoesItSet = LerpSettings.Setting.Speed }; } //If this is not present, speed is not considered at all.
+				//Looping 5
+				public static LerpSettings Looping(int TypeOfLoop, int NumberOfLoops, bool SplitLoops) {return new LerpSettings { TypeOfLoop = Mathf.Clamp(TypeOfLoop, 0 , 4), NumberOfLoops = NumberOfLoops, SplitLoops = SplitLoops, WhatDoesItSet = LerpSettings.Setting.Looping }; }
+				//Optimization 6
+				public static LerpSettings Optimization(bool DoesCheckMoreThanOneType, bool DoesCheckTarget) {return new LerpSettings { DoesCheckMoreThanOneType = DoesCheckMoreThanOneType, DoesCheckTarget = DoesCheckTarget, WhatDoesItSet = LerpSettings.Setting.Optimization }; }
+
+			}
+
+}
