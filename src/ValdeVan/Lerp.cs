@@ -485,21 +485,21 @@ namespace ValdeVan {
 
 		public class Option{
 				//Actions 0
-				public static LerpSettings Actions(Action ActionOnLerpEnd, Action ActionOnRewindEnd) { return new LerpSettings { A1 = ActionOnLerpEnd, A2 = ActionOnRewindEnd , WhatDoesItSet = LerpSettings.Setting.Actions }; }
+				public static LerpSettings Actions(Action ActionOnLerpEnd, Action ActionOnRewindEnd = null) { return new LerpSettings { A1 = ActionOnLerpEnd, A2 = ActionOnRewindEnd , WhatDoesItSet = LerpSettings.Setting.Actions }; }
 				//Interpolation 1
 				public static LerpSettings Interpolation(TypeOfInterpolation Interpolation) {return new LerpSettings {Interpolation = Interpolation == TypeOfInterpolation.CustomCurveDriven ? TypeOfInterpolation.Lerp : Interpolation, LerpCurve = null, WhatDoesItSet = LerpSettings.Setting.Interpolation }; }
 				public static LerpSettings Interpolation(AnimationCurve Curve){ return new LerpSettings { Interpolation = TypeOfInterpolation.CustomCurveDriven, LerpCurve = Curve, WhatDoesItSet = LerpSettings.Setting.Interpolation }; }
 				//Flicker 2
-				public static LerpSettings Flicker(float Minimum, float Maximun, bool FlickerOnLerp, bool FlickerOnRewind) {return new LerpSettings { FMin = Minimum, FMax = Maximun, FlickerOnLerp = FlickerOnLerp, FlickerOnRewind = FlickerOnRewind, FlickerSamplingType = FlickerType.ConstantAndConstant, WhatDoesItSet = LerpSettings.Setting.Flicker }; }
+				public static LerpSettings Flicker(float Minimum, float Maximun, bool FlickerOnLerp = true, bool FlickerOnRewind = true) {return new LerpSettings { FMin = Minimum, FMax = Maximun, FlickerOnLerp = FlickerOnLerp, FlickerOnRewind = FlickerOnRewind, FlickerSamplingType = FlickerType.ConstantAndConstant, WhatDoesItSet = LerpSettings.Setting.Flicker }; }
 				public static LerpSettings Flicker(AnimationCurve MinimumCurve, AnimationCurve MaximunCurve, bool FlickerOnLerp, bool FlickerOnRewind){return new LerpSettings { FlickerMin = MinimumCurve, FlickerMax = MaximunCurve, FlickerOnLerp = FlickerOnLerp, FlickerOnRewind = FlickerOnRewind, FlickerSamplingType = FlickerType.CurveAndCurve , WhatDoesItSet = LerpSettings.Setting.Flicker};}
 				public static LerpSettings Flicker(float Minimum, float Maximun, AnimationCurve MinimumCurve, AnimationCurve MaximunCurve, bool FlickerOnLerp, bool FlickerOnRewind, FlickerType SamplingType){return new LerpSettings { FMin = Minimum, FMax = Maximun, FlickerMin = MinimumCurve, FlickerMax = MaximunCurve, FlickerOnLerp = FlickerOnLerp, FlickerOnRewind = FlickerOnRewind, FlickerSamplingType = SamplingType, WhatDoesItSet = LerpSettings.Setting.Flicker };}
 				//Rewind 3
 				public static LerpSettings Rewind() {return new LerpSettings { RewindAllowed = true, SDelay = 0, EDelay =  0, WhatDoesItSet = LerpSettings.Setting.Rewind }; } //Two Way Ping Pong
-				public static LerpSettings Rewind(bool RewindAllowed, float StartDelay, float EndDelay) {return new LerpSettings { RewindAllowed = RewindAllowed, SDelay = StartDelay, EDelay = EndDelay, WhatDoesItSet = LerpSettings.Setting.Rewind }; }
+				public static LerpSettings Rewind(bool RewindAllowed, float StartDelay = 0, float EndDelay = 0) {return new LerpSettings { RewindAllowed = RewindAllowed, SDelay = StartDelay, EDelay = EndDelay, WhatDoesItSet = LerpSettings.Setting.Rewind }; }
 				//Speed 4
 				public static LerpSettings UseSpeed() {return new LerpSettings { WhatDoesItSet = LerpSettings.Setting.Speed }; } //If this is not present, speed is not considered at all.
 				//Looping 5
-				public static LerpSettings Looping(int TypeOfLoop, int NumberOfLoops, bool SplitLoops) {return new LerpSettings { TypeOfLoop = Mathf.Clamp(TypeOfLoop, 0 , 4), NumberOfLoops = NumberOfLoops, SplitLoops = SplitLoops, WhatDoesItSet = LerpSettings.Setting.Looping }; }
+				public static LerpSettings Looping(int TypeOfLoop, int NumberOfLoops = 0, bool SplitLoops = false) {return new LerpSettings { TypeOfLoop = Mathf.Clamp(TypeOfLoop, 0 , 4), NumberOfLoops = NumberOfLoops, SplitLoops = SplitLoops, WhatDoesItSet = LerpSettings.Setting.Looping }; }
 				//Optimization 6
 				public static LerpSettings Optimization(bool DoesCheckMoreThanOneType, bool DoesCheckTarget) {return new LerpSettings { DoesCheckMoreThanOneType = DoesCheckMoreThanOneType, DoesCheckTarget = DoesCheckTarget, WhatDoesItSet = LerpSettings.Setting.Optimization }; }
 
