@@ -14,6 +14,7 @@ namespace UnityScripts.Tests
         protected SceneTest()
         {
             Scene.Clear();
+            Machine.Desktop.Reset();
             ValdeVan.Lerp.InactiveLerpV.Clear();
             ValdeVan.Lerp.InactiveLerpS.Clear();
             ValdeVan.Lerp.InactiveLerpT.Clear();
