@@ -267,12 +267,12 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Sends a message with one argument (OnTriggerEnter and the like) to every script of the object.</summary>
+        /// <summary>Sends a message with one argument (OnTriggerEnter and the like) to every script of the object, enabled or not.</summary>
         internal static void Send(GameObject go, string method, object argument)
         {
             foreach (Component c in go.components.ToArray())
             {
-                if (!(c is Behaviour b) || !b.isActiveAndEnabled)
+                if (!(c is Behaviour) || c.destroyed)
                     continue;
                 for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 {
