@@ -105,7 +105,7 @@ public class Factory : MonoBehaviour
         });
 
         ValdeVan.Lerp.Start(Lifter.localPosition, new Vector3(0, 12.5f, 0), 1, (x) => { Lifter.localPosition = x; },
-        null, ValdeVan.Option.Interpolation(ValdeVan.TypeOfInterpolation.sinLerp));
+        ValdeVan.Option.Interpolation(ValdeVan.TypeOfInterpolation.sinLerp));
 
         ValdeVan.Lerp.Insert(LightRotationLerp);
         ValdeVan.Lerp.Start(Vector3.zero, LightSwingAmmoutMin, 1, (x) => { LightRotationHelper.localRotation = Quaternion.Euler(x); },

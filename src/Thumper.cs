@@ -105,6 +105,7 @@ public class Thumper: MonoBehaviour {
         // FireLerp turns CanFire from false to true over ROF seconds; with ROF 1, at most one shot
         // per second.
         FireLerp.TimeToTake = ROF;
+        FireLerp.TypeToBeLerped = ValdeVan.TypeToLerp.Bool;
 
         /// Sets the LerpData for said lerp to true when thumper can fire.
         FireLerp.LerpData.startBool = false;
@@ -144,9 +145,8 @@ public class Thumper: MonoBehaviour {
         BarrelRecoilLerp2.LerpData.endVector3 = new Vector3(0, 0, -0.15F);
         BarrelRecoilLerp2.LerpCurve = RecoilCurve2;
 
-        // These two lines set BarrelRecoilLerp again, not BarrelRecoilLerp2.
-        BarrelRecoilLerp.TypeToBeLerped = ValdeVan.TypeToLerp.Vector3;
-        BarrelRecoilLerp.Interpolation = ValdeVan.TypeOfInterpolation.CustomCurveDriven;
+        BarrelRecoilLerp2.TypeToBeLerped = ValdeVan.TypeToLerp.Vector3;
+        BarrelRecoilLerp2.Interpolation = ValdeVan.TypeOfInterpolation.CustomCurveDriven;
 
         BarrelRecoilLerp2.TimeToTake = ROF;
         BarrelRecoilLerp2.LerpData.returnVector3 = (x) =>

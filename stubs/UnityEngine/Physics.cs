@@ -64,7 +64,8 @@ namespace UnityEngine
                 }
                 far = Mathf.Min(far, t2);
             }
-            if (near > far || near < 0f || near > maxDistance)
+            // A ray that starts inside the box, or on its face (as a cast from a hit point does), misses it.
+            if (near > far || near < 1e-4f || near > maxDistance)
                 return false;
             Vector3 normal = Vector3.zero;
             normal[nearAxis] = direction[nearAxis] > 0f ? -1f : 1f;
