@@ -212,9 +212,6 @@ namespace ValdeVan {
 											break;
 
 										case LerpSettings.Setting.Optimization:
-											// Optimization also writes TypeOfLoop, so placed after
-											// Looping it resets the loop type to 0.
-											TempValue.TypeOfLoop = Options[I].TypeOfLoop;
 											TempValue.DoesCheckMoreThanOneType = Options[I].DoesCheckMoreThanOneType;
 											TempValue.DoesCheckTarget = Options[I].DoesCheckTarget;
 											break;
@@ -255,7 +252,7 @@ namespace ValdeVan {
 									Lerp.pause();
 									Lerp.Reset();
 							}
-							ValdeVan.Lerp.InactiveLerpV.Add(Lerp);
+							if (!ValdeVan.Lerp.InactiveLerpV.Contains(Lerp)) { ValdeVan.Lerp.InactiveLerpV.Add(Lerp); }
 						}
 				}
 			    public static void Return(LerpS Lerp, bool HasBeenReset){
@@ -422,8 +419,8 @@ namespace ValdeVan {
 						T TypeHelperZ = TypeHelper;
 						Type TypeOf = TypeHelperZ.GetType();
 						SetAction<T>(Lerp, Progress, TypeOf);
-						// ApplyOptions writes to TempValue, not to Lerp, so these options go to
-						// whichever value worker was last taken.
+						// ApplyOptions writes to TempValue, so it is pointed at Lerp first.
+						TempValue = Lerp;
 						ValdeVan.Lerp.ApplyOptions(Options); //Apply Options.
 							Lerp.start();
 					

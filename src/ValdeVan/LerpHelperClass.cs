@@ -63,7 +63,7 @@ namespace ValdeVan
         public static float LengthOfBezier(Vector3 s, Vector3 e, Vector3 st, Vector3 et, int stepCount)
         {
             Vector3[] points = new Vector3[stepCount];
-            double step = 1f / (stepCount);
+            double step = 1f / (stepCount - 1);
             float TotalLength = 0.0f;
 
             // With 0 or 1 steps there is no chord to sum. A negative stepCount throws at the array

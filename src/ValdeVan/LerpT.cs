@@ -685,7 +685,7 @@ namespace ValdeVan
                     case PositionInterpolation.Bezier:
                         // Faces along the curve's direction at the current fraction. RotOffset is
                         // then added in Euler degrees.
-                        Target.rotation = Quaternion.LookRotation(LerpHelperClass.Bezier3Tangent(CurrentSegmentActual.StartPosition, CurrentSegmentActual.StartTangentPosition, CurrentSegmentActual.EndPosition, CurrentSegmentActual.EndTangentPosition, Timer / CurrentSegmentActual.TimeToTake));
+                        Target.rotation = Quaternion.LookRotation(LerpHelperClass.Bezier3Tangent(CurrentSegmentActual.StartPosition, CurrentSegmentActual.StartTangentPosition, CurrentSegmentActual.EndTangentPosition, CurrentSegmentActual.EndPosition, Timer / CurrentSegmentActual.TimeToTake));
                         break;
                 }
                 Target.rotation = Quaternion.Euler(Target.rotation.eulerAngles + CurrentSegmentActual.RotOffset);

@@ -351,9 +351,8 @@ namespace ValdeVan
                     if (LerpData.returnDouble != null)
                     {
                         if (DoesCheckTarget == true && LerpData.returnDouble.Target is UnityEngine.Object && LerpData.returnDouble.Target.Equals(null)) { LerpData.returnDouble = null; return; }
-                        // The doubles are lerped in float and truncated to whole numbers, so 0..10
-                        // at 0.55 sends 5.0.
-                        LerpData.returnDouble(AddNoise ? (double)(int)(Mathf.Lerp((float)LerpData.startDouble, (float)LerpData.endDouble, T) + UnityEngine.Random.Range(MinTemp, MaxTemp)) : (double)(int)Mathf.Lerp((float)LerpData.startDouble, (float)LerpData.endDouble, T));
+                        // The doubles are lerped in float, so 0..10 at 0.55 sends 5.5.
+                        LerpData.returnDouble(AddNoise ? (double)(Mathf.Lerp((float)LerpData.startDouble, (float)LerpData.endDouble, T) + UnityEngine.Random.Range(MinTemp, MaxTemp)) : (double)Mathf.Lerp((float)LerpData.startDouble, (float)LerpData.endDouble, T));
                     }
                     break;
                 case TypeToLerp.Vector2:
