@@ -58,6 +58,46 @@ public class audiolistenerrecorder : MonoBehaviour
 
     void Start()
     {
+        SpectrumData = new float[SpectrumSize];
+        PostScaledSpectrumData = new float[SpectrumSize];
+        PostScaledMinMaxSpectrumData = new float[SpectrumSize];
+        _realtimeAudio = new RealtimeAudio(SpectrumSize, ScalingStrategy, ReceiveAudio);
+        _realtimeAudio.StartListen();
+    }
+
+    void OnDestroy()
+    {
+        _realtimeAudio.StopListen();
+    }
+
+    // Runs on the capture's thread for each spectrum. Values under ThresholdToMin move towards 0
+    // by MinAmount, values over ThresholdToMax towards 1 by MaxAmount; MinMax stretches the result
+    // to 0..1.
+    private void ReceiveAudio(float[] spectrum)
+    {
+        float min = float.MaxValue, max = 0, sum = 0;
+        for (int i = 0; i < spectrum.Length; i++)
+        {
+            float value = spectrum[i];
+            SpectrumData[i] = value;
+            value = value < ThresholdToMin ? Mathf.Lerp(value, 0, MinAmount) : value > ThresholdToMax ? Mathf.Lerp(value, 1, MaxAmount) : value;
+            PostScaledSpectrumData[i] = value;
+            min = Math.Min(min, value);
+            max = Math.Max(max, value);
+            sum += value;
+        }
+        for (int i = 0; i < spectrum.Length; i++)
+            PostScaledMinMaxSpectrumData[i] = max > min ? (PostScaledSpectrumData[i] - min) / (max - min) : 0;
+        PostScaledMax = max;
+        IsIdle = max <= 0;
+
+        _postScaleAverages.Add(sum / spectrum.Length);
+        if (_postScaleAverages.Count > EnergyAverageCount)
+            _postScaleAverages.RemoveAt(0);
+        float energy = 0;
+        foreach (float average in _postScaleAverages)
+            energy += average;
+        PostScaledEnergy = energy / _postScaleAverages.Count;
     }
     void Update()
     {

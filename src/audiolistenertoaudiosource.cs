@@ -95,6 +95,7 @@ public class audiolistenertoaudiosource : MonoBehaviour
         // Convert the raw data to float
 
         float[] floatData = ConvertByteToFloat32(e.Data, e.Offset, e.ByteCount);
+        foreach (float sample in floatData) audioDataQueue.Enqueue(sample);
 
         byte[] pcmBuffer = ConvertFloatArrayToPCM16(floatData);
 
