@@ -10,15 +10,6 @@ namespace TORNETEC
     public class AudioEncoder : MonoBehaviour
     {
         /// <summary>
-        /// FromWASAPI: the samples come from a system-sound capture through FeedAudioData.
-        /// </summary>
-        public AudioReadMethod AudioReadMethod = AudioReadMethod.FromWASAPI;
-        /// <summary>
-        /// FMPCM16 hands on packets with a header; PCM16 hands on the fed data as it is.
-        /// </summary>
-        public AudioOutputFormat OutputFormat = AudioOutputFormat.FMPCM16;
-
-        /// <summary>
         /// The format of the fed data, as written into the header.
         /// </summary>
         public int SampleRate = 44100;
@@ -30,12 +21,6 @@ namespace TORNETEC
 
         public void FeedAudioData(byte[] audioData)
         {
-            if (OutputFormat == AudioOutputFormat.PCM16)
-            {
-                OnDataByteReadyEvent.Invoke(audioData);
-                return;
-            }
-
             // Packet layout: 2-byte label, 4-byte sample rate, 4-byte channels, then the data.
             // For example, 10 ms of 44100 Hz stereo PCM16 gives 2+4+4+1764 = 1774 bytes.
             byte[] dataByte = new byte[2 + 4 + 4 + audioData.Length];
