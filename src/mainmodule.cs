@@ -180,7 +180,7 @@ public class mainmodule : MonoBehaviour
     {
         // Anything other than a running server, including a manager initialised as a client, takes
         // the start branch.
-        if (fmnm.Initialised && fmnm.NetworkType == FMNetworkTypes.Server)
+        if (fmnm.Initialised && fmnm.NetworkType == FMNetworkType.Server)
         {
             fmnm.Action_Close();
             Debug.Log("Server stopped.");

@@ -344,10 +344,6 @@ namespace TORNETEC
 				//get uv values within 0-1.
 				temp_pos.x = Mathf.Clamp(temp_pos.x, 0f, 1f);
 				temp_pos.y = Mathf.Clamp(temp_pos.y, 0f, 1f);
-				// After clamping, modulo 1 turns an exact 1 into 0. So u = 1 maps to the left
-				// edge, not the right.
-				temp_pos.x %= 1;
-				temp_pos.y %= 1;
 
 				//convert uv values to remote mouse.
 				temp_pos.x *= remoteDesktopInfo.width;
@@ -359,9 +355,9 @@ namespace TORNETEC
 				temp_pos.x += remoteDesktopInfo.x;
 				temp_pos.y += remoteDesktopInfo.y;
 
-				//round final values.
-				temp_pos.x = Mathf.RoundToInt(temp_pos.x);
-				temp_pos.y = Mathf.RoundToInt(temp_pos.y);
+				//round final values; a uv of exactly 1 stays on the last column or row.
+				temp_pos.x = Mathf.Min(Mathf.RoundToInt(temp_pos.x), Mathf.RoundToInt(remoteDesktopInfo.x + remoteDesktopInfo.width / remoteDesktopMonitorScaling) - 1);
+				temp_pos.y = Mathf.Min(Mathf.RoundToInt(temp_pos.y), Mathf.RoundToInt(remoteDesktopInfo.y + remoteDesktopInfo.height / remoteDesktopMonitorScaling) - 1);
 
 				return temp_pos;
 			}
@@ -705,7 +701,7 @@ namespace TORNETEC
 
 			private void UpdateDesktopMouse()
 			{
-				if (remotePointerType == FMRemoteDesktopInputType.None) return;
+				if (remotePointerType == FMRemoteDesktopInputType.none) return;
 
 				for (int i = 0; i <= 2; i++)
 				{

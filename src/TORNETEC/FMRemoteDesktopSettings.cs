@@ -60,7 +60,7 @@ namespace TORNETEC
 
         [Range(10, 100)]
         public int Quality = 60;
-        public FMChromaSubsamplingOption ChromaSubsampling = FMChromaSubsamplingOption.Subsample420;
+        public FMChromaSubsamplingOption ChromaSubsampling = FMChromaSubsamplingOption.Chroma420;
 
         /// <summary>
         /// Zero is allowed by the range.

@@ -39,6 +39,19 @@ namespace TORNETEC
         ackReceived = 2,
     }
 
+    /// <summary>
+    /// Chroma subsampling before JPEG encoding: 4:4:4 keeps every colour sample, 4:2:2 shares one
+    /// between two pixels side by side, 4:4:0 between two pixels one above the other, and 4:2:0
+    /// among a 2x2 block.
+    /// </summary>
+    public enum FMChromaSubsamplingOption
+    {
+        Chroma444 = 0,
+        Chroma422 = 1,
+        Chroma420 = 2,
+        Chroma440 = 3,
+    }
+
     public enum FMClientSignal
     {
         none = 0,
@@ -50,6 +63,21 @@ namespace TORNETEC
     {
         Receiver = 0,
         Sender = 1,
+    }
+
+    /// <summary>
+    /// The desktop display to capture; Display1 is the first display of the machine.
+    /// </summary>
+    public enum FMDesktopDisplayID
+    {
+        Display1 = 0,
+        Display2 = 1,
+        Display3 = 2,
+        Display4 = 3,
+        Display5 = 4,
+        Display6 = 5,
+        Display7 = 6,
+        Display8 = 7,
     }
 
     public enum FMDesktopRotationAngle
