@@ -94,8 +94,6 @@ namespace Example
             module.servertoggle.onValueChanged.AddListener(on => module.startstopserver());
 
             Program.RunFrames(seconds,
-                // The control component starts when its manager is switched off and on again.
-                (0.05f, () => { control.enabled = false; control.enabled = true; }),
                 (0.2f, () => { module.portinput.text = "8080"; module.setserverport(); Console.WriteLine("port text 8080 -> " + module.fmnm.ServerSettings.ServerListenPort); }),
                 (0.25f, () => { module.portinput.text = "80"; module.setserverport(); Console.WriteLine("port text 80 -> " + module.fmnm.ServerSettings.ServerListenPort + " (text now " + module.portinput.text + ")"); }),
                 (0.3f, () => captureObject.SetActive(true)),

@@ -40,8 +40,8 @@ namespace UnityScripts.Tests
         }
 
         /// <summary>
-        /// As the scene joins them: a camera, a viewer 2 units ahead, the control manager (switched
-        /// off and on, which starts its component), then the capture manager wired both ways; runs
+        /// As the scene joins them: a camera, a viewer 2 units ahead, the control manager, then the
+        /// capture manager wired both ways; runs
         /// until frames have reached the viewer.
         /// </summary>
         private void BuildLinked(FMRemoteDesktopInputType pointer = FMRemoteDesktopInputType.AnyRaycast, int x = 0, int y = 0, float scaling = 1f)
@@ -54,9 +54,6 @@ namespace UnityScripts.Tests
             GameObject viewer = new GameObject("Viewer");
             viewer.transform.position = new Vector3(0f, 0f, 2f);
             control.DesktopControlSettings.DesktopViewer = viewer.AddComponent<FMRemoteDesktopViewer>();
-            Run(Step);
-            control.enabled = false;
-            control.enabled = true;
             Run(0.2f);
             capture = Manager(FMRemoteDesktopType.DesktopCapture);
             capture.DesktopCaptureSettings.Resolution = new Vector2(160, 90);

@@ -161,10 +161,10 @@ namespace TORNETEC
 			#endregion
 
 			/// <summary>
-			/// The initialised flag is a long so Interlocked can read and write it. It starts at 1,
-			/// so StartAll on the first OnEnable returns at once until StopAll has cleared it.
+			/// The initialised flag is a long so Interlocked can read and write it. It starts at 0,
+			/// so the first OnEnable starts everything and a second one returns at once.
 			/// </summary>
-			long _initialised = 1;
+			long _initialised = 0;
 			private bool initialised { get { return System.Threading.Interlocked.Read(ref _initialised) == 1; } set { System.Threading.Interlocked.Exchange(ref _initialised, Convert.ToInt64(value)); } }
 			private bool stopSync = true;
 
