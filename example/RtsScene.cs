@@ -9,13 +9,13 @@ namespace Example
     /// Scene "rts": the strategy game. A camera rig looks straight down on the ground; the player
     /// selects the worker, moves it, places a building, has the factory build a unit and pans the
     /// camera, while the power generator runs and a player turret shoots the enemy units in range.
+    /// Its builders are public: the tests build their objects with them.
     /// </summary>
     public static class RtsScene
     {
         static Camera cam;
-        static readonly Vector3 Box = new Vector3(2, 2, 2);
 
-        static GameObject Make(string name, Vector3 position, Transform parent = null, string tag = null)
+        public static GameObject Make(string name, Vector3 position, Transform parent = null, string tag = null)
         {
             GameObject go = new GameObject(name);
             if (parent != null)
@@ -26,7 +26,8 @@ namespace Example
             return go;
         }
 
-        static Collider Box3(GameObject go, Vector3 size, bool trigger = false)
+        /// <summary>A box collider standing on the object's pivot.</summary>
+        public static Collider Box3(GameObject go, Vector3 size, bool trigger = false)
         {
             Collider c = go.AddComponent<Collider>();
             c.size = size;
@@ -37,34 +38,18 @@ namespace Example
 
         static ParticleSystem Beam(Transform parent) { return Make("Beam", Vector3.zero, parent).AddComponent<ParticleSystem>(); }
 
-        /// <summary>Points the mouse at a world point on the ground, as seen by the camera looking down.</summary>
-        static void Aim(Vector3 p)
+        /// <summary>Prefabs live under an inactive root until copied.</summary>
+        public static Transform Prefabs()
         {
-            float h = cam.transform.position.y - p.y, tan = Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad);
-            float aspect = (float)Screen.width / Screen.height;
-            Input.mousePosition = new Vector3(((p.x - cam.transform.position.x) / (h * tan * aspect) + 1) * Screen.width / 2,
-                ((p.z - cam.transform.position.z) / (h * tan) + 1) * Screen.height / 2, 0);
-        }
-
-        static void Click(int button, Vector3 p)
-        {
-            Aim(p);
-            Input.SetMouseButton(button, true);
-            Scene.RunFrame(Program.Step);
-            Input.SetMouseButton(button, false);
-        }
-
-        static string V(Vector3 v) { return "(" + v.x.ToString("F1") + ", " + v.y.ToString("F1") + ", " + v.z.ToString("F1") + ")"; }
-
-        public static void Run(float seconds)
-        {
-            if (seconds <= 0f)
-                seconds = 40f;
             Transform prefabs = Make("Prefabs", Vector3.zero).transform;
             prefabs.gameObject.SetActive(false);
-            Box3(Make("Ground", new Vector3(0, -1, 0)), new Vector3(200, 1, 200));
+            return prefabs;
+        }
 
-            // Camera rig, 50 above the ground, its camera looking straight down.
+        /// <summary>The ground and the camera rig, 50 above it, its camera looking straight down.</summary>
+        public static CameraMove Rig()
+        {
+            Box3(Make("Ground", new Vector3(0, -1, 0)), new Vector3(200, 1, 200));
             GameObject rig = Make("CameraRig", new Vector3(0, 50, 0));
             cam = Make("Main Camera", Vector3.zero, rig.transform, "MainCamera").AddComponent<Camera>();
             cam.transform.localRotation = Quaternion.Euler(90, 0, 0);
@@ -73,18 +58,56 @@ namespace Example
             control.MainCamera = cam;
             control.Test = Make("ClickMarker", Vector3.zero).transform;
             control.All = ~0;
+            return control;
+        }
 
-            // The worker.
-            GameObject worker = Make("U@__Lumper", new Vector3(-10, 0, 0), null, "PlayerUnit");
-            Box3(worker, Box);
-            worker.AddComponent<NavMeshAgent>().speed = 5;
-            worker.AddComponent<SelectAble>();
+        /// <summary>Points the mouse at a world point on the ground, as seen by the camera looking down.</summary>
+        public static void Aim(Vector3 p)
+        {
+            float h = cam.transform.position.y - p.y, tan = Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float aspect = (float)Screen.width / Screen.height;
+            Input.mousePosition = new Vector3(((p.x - cam.transform.position.x) / (h * tan * aspect) + 1) * Screen.width / 2,
+                ((p.z - cam.transform.position.z) / (h * tan) + 1) * Screen.height / 2, 0);
+        }
+
+        public static void Click(int button, Vector3 p)
+        {
+            Aim(p);
+            Input.SetMouseButton(button, true);
+            Scene.RunFrame(Program.Step);
+            Input.SetMouseButton(button, false);
+        }
+
+        public static void Press(KeyCode key)
+        {
+            Input.PressKey(key);
+            Scene.RunFrame(Program.Step);
+            Input.ReleaseKey(key);
+        }
+
+        /// <summary>A selectable player unit that walks at 5.</summary>
+        public static GameObject Unit(string name, Vector3 position)
+        {
+            GameObject unit = Make(name, position, null, "PlayerUnit");
+            Box3(unit, new Vector3(2, 2, 2));
+            unit.AddComponent<NavMeshAgent>().speed = 5;
+            unit.AddComponent<SelectAble>();
+            return unit;
+        }
+
+        public static Lumper Worker(Vector3 position)
+        {
+            GameObject worker = Unit("U@__Lumper", position);
             Lumper lumper = worker.AddComponent<Lumper>();
             lumper.TemplateMaterial = new Material(Shader.Find("Standard"));
             lumper.HealBeam = Beam(worker.transform);
             lumper.Turret = Make("Turret", new Vector3(0, 2, 0), worker.transform).transform;
+            return lumper;
+        }
 
-            // Building, its template and the preview that follows the mouse in build mode.
+        /// <summary>Building, its template and the preview that follows the mouse in build mode.</summary>
+        public static BuildObject Preview(CameraMove control, Transform prefabs)
+        {
             GameObject building = Make("Building", Vector3.zero, prefabs);
             Box3(building, new Vector3(4, 3, 4));
             GameObject template = Make("Template", Vector3.zero, prefabs);
@@ -99,25 +122,36 @@ namespace Example
             build.BuildObjectMaterial = new Material(Shader.Find("Transparent"));
             preview.SetActive(false);
             control.BuildObject = preview.transform;
+            return build;
+        }
 
-            // The player's stats and texts.
+        /// <summary>The player's stats and texts.</summary>
+        public static PlayerStats Stats()
+        {
             GameObject stats = Make("PlayerStats", Vector3.zero);
             PlayerStats player = stats.AddComponent<PlayerStats>();
             player.Text1 = Make("Text1", Vector3.zero, stats.transform).AddComponent<Text>();
             player.Text2 = Make("Text2", Vector3.zero, stats.transform).AddComponent<Text>();
+            return player;
+        }
 
-            // The power generator.
-            GameObject generator = Make("PowerGenerator", new Vector3(-30, 0, 20));
+        public static Power Generator(Vector3 position)
+        {
+            GameObject generator = Make("PowerGenerator", position);
             Power power = generator.AddComponent<Power>();
             power.Top = Make("Top", new Vector3(0, 4, 0), generator.transform).transform;
             power.Paddle = Make("Paddle", new Vector3(2, 1, 0), generator.transform).transform;
             power.LerpCurvePaddle = AnimationCurve.Linear(0, 0, 1, 1);
             power.LerpCurveLight = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
             power.LightToFlash = Make("Flash", new Vector3(0, 5, 0), generator.transform).AddComponent<Light>();
+            return power;
+        }
 
-            // The factory: the unit it builds rides on the lifter, then slides to the rally point.
+        /// <summary>The factory at (20, 0, 20): the unit it builds rides on the lifter, then slides to the rally point.</summary>
+        public static Factory BuildFactory(Transform prefabs)
+        {
             GameObject unit = Make("Unit", Vector3.zero, prefabs, "PlayerUnit");
-            Box3(unit, Box);
+            Box3(unit, new Vector3(2, 2, 2));
             unit.AddComponent<NavMeshAgent>();
             unit.AddComponent<Rigidbody>();
             unit.AddComponent<SelectAble>();
@@ -143,12 +177,15 @@ namespace Example
             factory.TempInstantingObject = unit;
             factory.startPositionV3 = new Vector3(0, 0.5f, 0);
             factory.StartObjectParent = factory.Lifter;
+            return factory;
+        }
 
-            // The player's turret and the enemy units within its range; 15 damage a shot.
+        /// <summary>A turret that sees 30 around and fires shells of 15 damage.</summary>
+        public static Thumper Turret(Vector3 position, Transform prefabs, string tag = "PlayerUnit")
+        {
             GameObject shell = Make("Shell", Vector3.zero, prefabs);
             shell.AddComponent<Projectile>().All = ~0;
-            GameObject wreck = Make("Wreck", Vector3.zero, prefabs);
-            GameObject turret = Make("Thumper", new Vector3(30, 0, -20), null, "PlayerUnit");
+            GameObject turret = Make("Thumper", position, null, tag);
             Box3(turret, new Vector3(60, 10, 60), true);
             turret.AddComponent<NavMeshAgent>();
             Thumper thumper = turret.AddComponent<Thumper>();
@@ -163,17 +200,44 @@ namespace Example
             thumper.FireForce = 60;
             thumper.RecoilCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
             thumper.RecoilCurve2 = AnimationCurve.Linear(0, 0, 1, 1);
+            return thumper;
+        }
+
+        public static Health Enemy(Vector3 position, int maxHealth = 30, string name = "Enemy")
+        {
+            GameObject enemy = Make(name, position, null, "EnemyUnit");
+            Box3(enemy, new Vector3(2, 3, 2));
+            Health health = enemy.AddComponent<Health>();
+            health.MaxHealth = maxHealth;
+            return health;
+        }
+
+        static string V(Vector3 v) { return "(" + v.x.ToString("F1") + ", " + v.y.ToString("F1") + ", " + v.z.ToString("F1") + ")"; }
+
+        public static void Run(float seconds)
+        {
+            if (seconds <= 0f)
+                seconds = 40f;
+            Transform prefabs = Prefabs();
+            CameraMove control = Rig();
+            Lumper lumper = Worker(new Vector3(-10, 0, 0));
+            GameObject worker = lumper.gameObject;
+            BuildObject build = Preview(control, prefabs);
+            PlayerStats player = Stats();
+            Generator(new Vector3(-30, 0, 20));
+            Factory factory = BuildFactory(prefabs);
+
+            // The player's turret and the enemy units within its range; 15 damage a shot.
+            Thumper thumper = Turret(new Vector3(30, 0, -20), prefabs);
+            GameObject wreck = Make("Wreck", Vector3.zero, prefabs);
             Health[] enemies = new Health[2];
             for (int i = 0; i < 2; i++)
             {
-                GameObject enemy = Make("Enemy" + (i + 1), new Vector3(45 + 8 * i, 0, -20), null, "EnemyUnit");
-                Box3(enemy, new Vector3(2, 3, 2));
-                enemies[i] = enemy.AddComponent<Health>();
-                enemies[i].MaxHealth = 30;
+                enemies[i] = Enemy(new Vector3(45 + 8 * i, 0, -20), name: "Enemy" + (i + 1));
                 enemies[i].DeathObject = wreck;
                 // The second enemy has a gun part that shares its health.
                 if (i == 1)
-                    Make("Gun", new Vector3(0, 3, 0), enemy.transform).AddComponent<Health>().MaxHealth = 30;
+                    Make("Gun", new Vector3(0, 3, 0), enemies[i].transform).AddComponent<Health>().MaxHealth = 30;
             }
 
             int shots = 0;
@@ -216,12 +280,12 @@ namespace Example
                 (4f, () => { status(); Click(1, worker.transform.position); Console.WriteLine($"{Time.time,5:F2}s right-click: build mode {control.CouldBuild}"); }),
                 (4.5f, () => { Aim(worker.transform.position + new Vector3(2, 0, 0)); }),
                 (4.7f, () => { Console.WriteLine($"{Time.time,5:F2}s preview beside the worker, overlapping it: colour {build.BuildObjectMaterial.GetColor("_Color")}, may build {control.AllowToBuild}"); Aim(site); }),
-                (5f, () => { Console.WriteLine($"{Time.time,5:F2}s preview at {V(preview.transform.position)}: colour {build.BuildObjectMaterial.GetColor("_Color")}, may build {control.AllowToBuild}"); Click(0, site); Console.WriteLine($"{Time.time,5:F2}s click: template placed, build mode {control.CouldBuild}"); }),
-                (6f, () => { Input.PressKey(KeyCode.Backspace); Scene.RunFrame(Program.Step); Input.ReleaseKey(KeyCode.Backspace); Console.WriteLine($"{Time.time,5:F2}s Backspace: factory building, power {player.PlayersPower}"); }),
+                (5f, () => { Console.WriteLine($"{Time.time,5:F2}s preview at {V(build.transform.position)}: colour {build.BuildObjectMaterial.GetColor("_Color")}, may build {control.AllowToBuild}"); Click(0, site); Console.WriteLine($"{Time.time,5:F2}s click: template placed, build mode {control.CouldBuild}"); }),
+                (6f, () => { Press(KeyCode.Backspace); Console.WriteLine($"{Time.time,5:F2}s Backspace: factory building, power {player.PlayersPower}"); }),
                 (7f, () => Console.WriteLine($"{Time.time,5:F2}s lifter {V(factory.Lifter.localPosition)}, factory light {factory.FactoryLight.intensity:F2}")),
                 (8f, () => { control.MoveForward(false); }),
                 (8.5f, () => { control.StopMoving(); control.MoveSidewise(true); }),
-                (9f, () => { control.StopMoving(); Console.WriteLine($"{Time.time,5:F2}s camera pan forward then left: rig at {V(rig.transform.position)}"); }),
+                (9f, () => { control.StopMoving(); Console.WriteLine($"{Time.time,5:F2}s camera pan forward then left: rig at {V(control.transform.position)}"); }),
                 (10f, status),
                 (12f, () => Console.WriteLine($"{Time.time,5:F2}s worker building: heal beam {lumper.HealBeam.isPlaying}, template colour {GameObject.Find("Shell").GetComponent<MeshRenderer>().sharedMaterial.GetColor("_Color")}; factory lathes {V(factory.Lathes.localPosition)}, beams {factory.HealBeam1.isPlaying}")),
                 (20f, status),
@@ -229,7 +293,7 @@ namespace Example
                 (33.5f, () => Console.WriteLine($"{Time.time,5:F2}s new unit riding at {V(GameObject.Find("Unit").transform.position)}, gates {factory.GateLeft.localEulerAngles.y:F0}/{factory.GateRight.localEulerAngles.y:F0}, factory clear to build {factory.FactoryClearToBuild}")),
                 (seconds - 0.5f, () => { status(); Console.WriteLine($"{Time.time,5:F2}s factory clear to build {factory.FactoryClearToBuild}"); }),
             };
-            rig.AddComponent<Watcher>().Act = watch;
+            control.gameObject.AddComponent<Watcher>().Act = watch;
             Program.RunFrames(seconds, timeline);
         }
 

@@ -2,138 +2,16 @@ using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
+using static Example.RtsScene;
 
 namespace UnityScripts.Tests
 {
     /// <summary>The strategy game (jobs 9 to 16), built as the rts scene builds it: a camera looking straight down from 50 up.</summary>
     public class RtsTests : SceneTest
     {
-        static GameObject Obj(string name, Vector3 position, Transform parent = null, string tag = null)
-        {
-            GameObject go = new GameObject(name);
-            if (parent != null)
-                go.transform.SetParent(parent, false);
-            go.transform.localPosition = position;
-            if (tag != null)
-                go.tag = tag;
-            return go;
-        }
-
-        /// <summary>A box collider standing on the object's pivot.</summary>
-        static Collider Box(GameObject go, Vector3 size, bool trigger = false)
-        {
-            Collider c = go.AddComponent<Collider>();
-            c.size = size;
-            c.center = new Vector3(0, size.y / 2, 0);
-            c.isTrigger = trigger;
-            return c;
-        }
-
-        /// <summary>Prefabs live under an inactive root until copied.</summary>
-        static Transform Prefabs()
-        {
-            GameObject holder = Obj("Prefabs", Vector3.zero);
-            holder.SetActive(false);
-            return holder.transform;
-        }
-
-        static PlayerStats Stats(float power = 500)
-        {
-            GameObject go = Obj("PlayerStats", Vector3.zero);
-            PlayerStats stats = go.AddComponent<PlayerStats>();
-            stats.PlayersPower = power;
-            stats.Text1 = Obj("Text1", Vector3.zero, go.transform).AddComponent<Text>();
-            stats.Text2 = Obj("Text2", Vector3.zero, go.transform).AddComponent<Text>();
-            return stats;
-        }
-
-        static CameraMove Rig()
-        {
-            Box(Obj("Ground", new Vector3(0, -1, 0)), new Vector3(200, 1, 200));
-            GameObject rig = Obj("CameraRig", new Vector3(0, 50, 0));
-            Camera cam = Obj("Main Camera", Vector3.zero, rig.transform, "MainCamera").AddComponent<Camera>();
-            cam.transform.localRotation = Quaternion.Euler(90, 0, 0);
-            CameraMove control = rig.AddComponent<CameraMove>();
-            control.Target = rig.transform;
-            control.MainCamera = cam;
-            control.Test = Obj("ClickMarker", Vector3.zero).transform;
-            control.All = ~0;
-            return control;
-        }
-
-        static GameObject Unit(string name, Vector3 position)
-        {
-            GameObject unit = Obj(name, position, null, "PlayerUnit");
-            Box(unit, new Vector3(2, 2, 2));
-            unit.AddComponent<NavMeshAgent>().speed = 5;
-            unit.AddComponent<SelectAble>();
-            return unit;
-        }
-
-        static Lumper Worker(Vector3 position)
-        {
-            GameObject worker = Unit("U@__Lumper", position);
-            Lumper lumper = worker.AddComponent<Lumper>();
-            lumper.TemplateMaterial = new Material(Shader.Find("Standard"));
-            lumper.HealBeam = Obj("Beam", Vector3.zero, worker.transform).AddComponent<ParticleSystem>();
-            lumper.Turret = Obj("Turret", new Vector3(0, 2, 0), worker.transform).transform;
-            return lumper;
-        }
-
-        /// <summary>Puts the mouse over a ground point as the camera 50 up sees it.</summary>
-        static void Aim(Vector3 p)
-        {
-            float tan = Mathf.Tan(30 * Mathf.Deg2Rad), aspect = (float)Screen.width / Screen.height;
-            Input.mousePosition = new Vector3((p.x / (50 * tan * aspect) + 1) * Screen.width / 2, (p.z / (50 * tan) + 1) * Screen.height / 2, 0);
-        }
-
         static void Near(Vector3 expected, Vector3 actual)
         {
             Assert.True(Vector3.Distance(expected, actual) < 1e-3f, actual.ToString());
-        }
-
-        static void Click(int button, Vector3 p)
-        {
-            Aim(p);
-            Input.SetMouseButton(button, true);
-            Scene.RunFrame(Step);
-            Input.SetMouseButton(button, false);
-        }
-
-        static void Press(KeyCode key)
-        {
-            Input.PressKey(key);
-            Scene.RunFrame(Step);
-            Input.ReleaseKey(key);
-        }
-
-        static Thumper Turret(Vector3 position, string tag, Transform prefabs)
-        {
-            GameObject go = Obj("Thumper", position, null, tag);
-            Box(go, new Vector3(40, 10, 40), true);
-            go.AddComponent<NavMeshAgent>();
-            Thumper t = go.AddComponent<Thumper>();
-            t.All = ~0;
-            t.SightPoint = Obj("Sight", new Vector3(0, 4, 0), go.transform).transform;
-            t.Turret = Obj("Head", new Vector3(0, 3, 0), go.transform).transform;
-            t.Barrel = Obj("Barrel", new Vector3(0, 1.5f, 0), t.Turret).transform;
-            t.BarrelSection1 = Obj("Section1", Vector3.zero, t.Barrel).transform;
-            t.BarrelSection2 = Obj("Section2", Vector3.zero, t.Barrel).transform;
-            t.ProjectileSpawnPoint = Obj("Muzzle", new Vector3(0, 0, -2), t.Barrel).transform;
-            t.Projectile = Obj("Shell", Vector3.zero, prefabs);
-            t.Projectile.AddComponent<Projectile>().All = ~0;
-            t.FireForce = 60;
-            t.RecoilCurve = t.RecoilCurve2 = AnimationCurve.Linear(0, 0, 1, 1);
-            return t;
-        }
-
-        static Health Enemy(Vector3 position, int maxHealth = 30)
-        {
-            GameObject enemy = Obj("Enemy", position, null, "EnemyUnit");
-            Box(enemy, new Vector3(2, 3, 2));
-            Health health = enemy.AddComponent<Health>();
-            health.MaxHealth = maxHealth;
-            return health;
         }
 
         // Job 9
@@ -187,7 +65,7 @@ namespace UnityScripts.Tests
         public void RightClickTogglesBuildModeOnlyForTheLumperByName()
         {
             CameraMove control = Rig();
-            control.BuildObject = Obj("Preview", Vector3.zero).transform;
+            control.BuildObject = Make("Preview", Vector3.zero).transform;
             control.BuildObject.gameObject.SetActive(false);
             Lumper lumper = Worker(new Vector3(-10, 0, 0));
             Run(0.1f);
@@ -211,28 +89,14 @@ namespace UnityScripts.Tests
         {
             CameraMove control = Rig();
             Lumper lumper = Worker(new Vector3(-10, 0, 0));
-            Transform prefabs = Prefabs();
-            GameObject building = Obj("Building", Vector3.zero, prefabs);
-            Box(building, new Vector3(4, 3, 4));
-            GameObject template = Obj("Template", Vector3.zero, prefabs);
-            Box(template, new Vector3(4, 2, 4), true).center = new Vector3(0, 1.5f, 0);
-            template.AddComponent<ActualBuildableObject>().Meshs = new[] { Obj("Shell", Vector3.zero, template.transform).AddComponent<MeshRenderer>() };
-            GameObject preview = Obj("Preview", Vector3.zero);
-            Box(preview, new Vector3(4, 2, 4), true).center = new Vector3(0, 1.5f, 0);
-            BuildObject build = preview.AddComponent<BuildObject>();
-            build.Type = building;
-            build.PlaceObject = template;
-            build.PlayerControl = control;
-            build.BuildObjectMaterial = new Material(Shader.Find("Transparent"));
-            preview.SetActive(false);
-            control.BuildObject = preview.transform;
+            BuildObject build = Preview(control, Prefabs());
             Run(0.1f);
             Click(0, lumper.transform.position);
             Click(1, Vector3.zero);
 
             Aim(new Vector3(-8, 0, 0));
             Run(0.1f);
-            Near(new Vector3(-8, 0, 0), preview.transform.position);
+            Near(new Vector3(-8, 0, 0), build.transform.position);
             Assert.Equal(new Color(1, 0, 0, 0.5f), build.BuildObjectMaterial.GetColor("_Color"));
             Assert.False(control.AllowToBuild);
             Click(0, new Vector3(-8, 0, 0));
@@ -262,43 +126,12 @@ namespace UnityScripts.Tests
             Assert.True(lumper.GetComponent<SelectAble>().CanBeSelectable);
         }
 
-        static Factory BuildFactory()
-        {
-            Transform prefabs = Prefabs();
-            GameObject unit = Obj("Unit", Vector3.zero, prefabs, "PlayerUnit");
-            unit.AddComponent<NavMeshAgent>();
-            unit.AddComponent<Rigidbody>();
-            unit.AddComponent<SelectAble>();
-            Transform root = Obj("Factory", new Vector3(20, 0, 20)).transform;
-            Factory f = root.gameObject.AddComponent<Factory>();
-            f.FactoryRallyPoint = Obj("RallyPoint", new Vector3(0, 0, -15), root).transform;
-            f.GateLeft = Obj("GateLeft", Vector3.zero, root).transform;
-            f.GateRight = Obj("GateRight", Vector3.zero, root).transform;
-            f.GateSwingAmmout = new Vector3(0, 90, 0);
-            f.LightCurve = f.EndLightCurve = AnimationCurve.Linear(0, 0, 1, 1);
-            f.LightRotationHelper = Obj("LightArm", new Vector3(0, 8, 0), root).transform;
-            f.FactoryLight = Obj("Light", Vector3.zero, f.LightRotationHelper).AddComponent<Light>();
-            f.LightSwingAmmoutMin = new Vector3(-30, 0, 0);
-            f.LightSwingAmmoutMax = new Vector3(30, 0, 0);
-            f.Lifter = Obj("Lifter", new Vector3(0, 2.5f, 0), root).transform;
-            f.Lathes = Obj("Lathes", Vector3.zero, Obj("Rail", Vector3.zero, root).transform).transform;
-            f.Max = new Vector3(2, 0, 0);
-            f.Min = new Vector3(-2, 0, 0);
-            f.HealBeam1 = Obj("Beam1", Vector3.zero, root).AddComponent<ParticleSystem>();
-            f.HealBeam2 = Obj("Beam2", Vector3.zero, root).AddComponent<ParticleSystem>();
-            f.BuildMaterial = new Material(Shader.Find("Transparent"));
-            f.TempInstantingObject = unit;
-            f.startPositionV3 = new Vector3(0, 0.5f, 0);
-            f.StartObjectParent = f.Lifter;
-            return f;
-        }
-
         // Job 12, with the lifter's call that passed a null option.
         [Fact]
         public void BackspaceBuildsAUnitThatRidesToTheRallyPoint()
         {
             PlayerStats stats = Stats();
-            Factory factory = BuildFactory();
+            Factory factory = BuildFactory(Prefabs());
             Run(0.5f);
             Press(KeyCode.Backspace);
             Assert.Equal(250f, stats.PlayersPower);
@@ -331,8 +164,9 @@ namespace UnityScripts.Tests
         [InlineData(251f, 1f)]
         public void TheFactoryNeedsMoreThan250Power(float power, float left)
         {
-            PlayerStats stats = Stats(power);
-            Factory factory = BuildFactory();
+            PlayerStats stats = Stats();
+            stats.PlayersPower = power;
+            Factory factory = BuildFactory(Prefabs());
             Run(0.1f);
             Press(KeyCode.Backspace);
             Assert.Equal(left, stats.PlayersPower);
@@ -344,13 +178,7 @@ namespace UnityScripts.Tests
         public void PowerAdds100Every2Seconds()
         {
             PlayerStats stats = Stats();
-            GameObject go = Obj("Generator", Vector3.zero);
-            Power power = go.AddComponent<Power>();
-            power.Top = Obj("Top", Vector3.zero, go.transform).transform;
-            power.Paddle = Obj("Paddle", Vector3.zero, go.transform).transform;
-            power.LerpCurvePaddle = AnimationCurve.Linear(0, 0, 1, 1);
-            power.LerpCurveLight = AnimationCurve.Linear(0, 0, 1, 1);
-            power.LightToFlash = go.AddComponent<Light>();
+            Power power = Generator(Vector3.zero);
             Run(1.9f);
             Assert.Equal(500f, stats.PlayersPower);
             Assert.Equal(0f, power.LightToFlash.intensity);
@@ -367,7 +195,7 @@ namespace UnityScripts.Tests
         [Fact]
         public void TheTurretAimsAtTheNearestHostileFiresAndRecoils()
         {
-            Thumper thumper = Turret(Vector3.zero, "PlayerUnit", Prefabs());
+            Thumper thumper = Turret(Vector3.zero, Prefabs());
             Unit("Friend", new Vector3(-5, 0, 0));
             Health far = Enemy(new Vector3(0, 0, 15)), near = Enemy(new Vector3(10, 0, 0));
             Run(1.9f);
@@ -389,10 +217,10 @@ namespace UnityScripts.Tests
             GameObject friend = Unit("Friend", new Vector3(5, 0, 0));
             Health friendHealth = friend.AddComponent<Health>();
             Health enemy = Enemy(new Vector3(10, 0, 0), 100);
-            Health gun = Obj("Gun", new Vector3(0, 3, 0), enemy.transform).AddComponent<Health>();
+            Health gun = Make("Gun", new Vector3(0, 3, 0), enemy.transform).AddComponent<Health>();
             gun.MaxHealth = 100;
-            Box(Obj("Wall", new Vector3(14, 0, 0)), new Vector3(1, 5, 5));
-            GameObject shot = Obj("Shot", new Vector3(0, 1.5f, 0));
+            Box3(Make("Wall", new Vector3(14, 0, 0)), new Vector3(1, 5, 5));
+            GameObject shot = Make("Shot", new Vector3(0, 1.5f, 0));
             shot.transform.rotation = Quaternion.LookRotation(Vector3.left);
             Projectile projectile = shot.AddComponent<Projectile>();
             projectile.All = ~0;
@@ -410,10 +238,10 @@ namespace UnityScripts.Tests
         public void AtZeroHealthTheWholeUnitDiesLeavingItsDeathObjectAndTheTurretsLerps()
         {
             Transform prefabs = Prefabs();
-            Thumper thumper = Turret(new Vector3(0, 0, 0), "EnemyUnit", prefabs);
+            Thumper thumper = Turret(new Vector3(0, 0, 0), prefabs, "EnemyUnit");
             Health health = thumper.gameObject.AddComponent<Health>();
             health.MaxHealth = 30;
-            health.DeathObject = Obj("Wreck", Vector3.zero, prefabs);
+            health.DeathObject = Make("Wreck", Vector3.zero, prefabs);
             Health head = thumper.Turret.gameObject.AddComponent<Health>();
             head.MaxHealth = 30;
             Run(0.5f);
