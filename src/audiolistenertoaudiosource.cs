@@ -47,6 +47,7 @@ public class audiolistenertoaudiosource : MonoBehaviour
         // Create an AudioClip that will be played continuously
         AudioClip clip = AudioClip.Create("DynamicAudio", audioDataBuffer.Length, 2, sampleRate, true, OnAudioRead, OnAudioSetPosition);
         audioSource.clip = clip;
+        audioSource.loop = true;
         audioSource.Play();
     }
 

@@ -177,6 +177,9 @@ namespace UnityScripts.Tests
             Assert.Contains(0.5f, left);
             Assert.Contains(-0.25f, right);
             Assert.DoesNotContain(0.5f, right);
+            // The 2 s clip plays on past its length.
+            Run(2.1f);
+            Assert.True(source.isPlaying);
 
             script.toggleaudioonoff.isOn = false;
             Assert.False(source.isPlaying);
