@@ -7,7 +7,6 @@ namespace UnityEngine.AI
     public sealed class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f;
-        public float stoppingDistance;
         public bool isStopped;
         private Vector3 target;
 
@@ -18,8 +17,6 @@ namespace UnityEngine.AI
             get { return hasPath ? target : transform.position; }
             set { SetDestination(value); }
         }
-
-        public float remainingDistance { get { return hasPath ? Vector3.Distance(transform.position, target) : 0f; } }
 
         public bool SetDestination(Vector3 target)
         {
@@ -39,7 +36,7 @@ namespace UnityEngine.AI
             if (heading.sqrMagnitude > 1e-8f)
                 transform.rotation = Quaternion.LookRotation(heading);
             transform.position = step;
-            if (Vector3.Distance(step, target) <= Mathf.Max(stoppingDistance, 1e-3f))
+            if (Vector3.Distance(step, target) <= 1e-3f)
                 hasPath = false;
         }
     }

@@ -8,7 +8,6 @@ namespace UnityEngine
     public sealed class RectTransform : Component
     {
         public Vector2 anchoredPosition;
-        public Vector2 sizeDelta;
     }
 }
 

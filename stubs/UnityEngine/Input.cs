@@ -17,7 +17,6 @@ namespace UnityEngine
         public static Vector2 mouseScrollDelta { get; set; }
 
         public static bool anyKeyDown { get { return down.Count > 0; } }
-        public static bool anyKey { get { return held.Count > 0; } }
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
@@ -52,8 +51,6 @@ namespace UnityEngine
             else
                 ReleaseKey(KeyCode.Mouse0 + button);
         }
-
-        internal static void BeginFrame() { }
 
         internal static List<Event> TakeEvents()
         {
@@ -124,15 +121,6 @@ namespace UnityEngine
     public static class Application
     {
         public static bool runInBackground { get; set; }
-        public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-    }
-
-    public enum RuntimePlatform
-    {
-        WindowsPlayer = 2,
-        OSXPlayer = 1,
-        LinuxPlayer = 13,
     }
 
     public static class Debug

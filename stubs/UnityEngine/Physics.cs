@@ -155,7 +155,6 @@ namespace UnityEngine
     {
         public bool useGravity = true;
         public bool isKinematic;
-        public Vector3 velocity;
     }
 
     public struct RaycastHit

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public float intensity = 1f;
         public Color color = Color.white;
-        public float range = 10f;
     }
 
     public sealed class Camera : Behaviour
@@ -136,7 +135,6 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public Vector3 GetPosition(int index) { return positions[index]; }
     }
 
     public sealed class Mesh : Object

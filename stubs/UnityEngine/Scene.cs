@@ -12,7 +12,6 @@ namespace UnityEngine
     public static class Scene
     {
         private static readonly List<GameObject> objects = new List<GameObject>();
-        private static readonly List<Object> assets = new List<Object>();
         private static readonly HashSet<Behaviour> awakened = new HashSet<Behaviour>();
         private static readonly HashSet<Behaviour> started = new HashSet<Behaviour>();
         private static readonly List<KeyValuePair<float, Object>> pendingDestroy = new List<KeyValuePair<float, Object>>();
@@ -28,7 +27,6 @@ namespace UnityEngine
             Time.time += deltaTime;
             Time.realtimeSinceStartup += deltaTime;
             Time.frameCount++;
-            Input.BeginFrame();
 
             foreach (Behaviour b in LiveBehaviours())
             {
@@ -101,7 +99,6 @@ namespace UnityEngine
                     DestroyNow(go);
             }
             objects.Clear();
-            assets.Clear();
             awakened.Clear();
             started.Clear();
             pendingDestroy.Clear();
@@ -114,8 +111,6 @@ namespace UnityEngine
         }
 
         internal static void Register(GameObject go) { objects.Add(go); }
-
-        internal static void RegisterAsset(Object asset) { assets.Add(asset); }
 
         internal static IEnumerable<Object> LiveObjects(Type type)
         {
@@ -221,7 +216,6 @@ namespace UnityEngine
             else
             {
                 obj.destroyed = true;
-                assets.Remove(obj);
             }
         }
 
@@ -290,7 +284,6 @@ namespace UnityEngine
     /// <summary>A running coroutine; it steps its routine as the frame loop reaches what it waits for.</summary>
     public sealed class Coroutine : YieldInstruction
     {
-        internal readonly IEnumerator Routine;
         private readonly MonoBehaviour owner;
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object Waiting;
@@ -299,7 +292,6 @@ namespace UnityEngine
 
         internal Coroutine(IEnumerator routine, MonoBehaviour owner)
         {
-            Routine = routine;
             this.owner = owner;
             stack.Push(routine);
         }
@@ -315,8 +307,6 @@ namespace UnityEngine
             if (Done || (Waiting == null && Time.frameCount <= yieldFrame))
                 return;
             if (Waiting is WaitForSecondsRealtime real && Time.realtimeSinceStartup < real.Until)
-                return;
-            if (Waiting is WaitForSeconds wait && Time.time < wait.Until - 1e-5f)
                 return;
             if (Waiting is Coroutine inner && !inner.Done)
                 return;
@@ -341,8 +331,6 @@ namespace UnityEngine
                 }
                 if (current is WaitForSecondsRealtime real)
                     real.Until = Time.realtimeSinceStartup + real.Seconds;
-                if (current is WaitForSeconds wait)
-                    wait.Until = Time.time + wait.Seconds;
                 Waiting = current;
                 yieldFrame = Time.frameCount;
                 return;
@@ -354,13 +342,6 @@ namespace UnityEngine
     public class YieldInstruction { }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float Seconds;
-        internal float Until;
-        public WaitForSeconds(float seconds) { Seconds = seconds; }
-    }
 
     public sealed class WaitForSecondsRealtime : YieldInstruction
     {
