@@ -204,48 +204,6 @@ namespace UnityEngine
             return Normalize(new Quaternion(a.x * u + b.x * v, a.y * u + b.y * v, a.z * u + b.z * v, a.w * u + b.w * v));
         }
 
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            return SlerpUnclamped(a, b, Mathf.Clamp01(t));
-        }
-
-        private static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            double cos = Dot(a, b);
-            double sign = 1.0;
-            if (cos < 0.0)
-            {
-                cos = -cos;
-                sign = -1.0;
-            }
-            double u, v;
-            if (cos > 0.9999)
-            {
-                u = 1.0 - t;
-                v = t;
-            }
-            else
-            {
-                double angle = Math.Acos(Math.Min(cos, 1.0));
-                double sin = Math.Sin(angle);
-                u = Math.Sin((1.0 - t) * angle) / sin;
-                v = Math.Sin(t * angle) / sin;
-            }
-            v *= sign;
-            return Normalize(new Quaternion(
-                (float)(a.x * u + b.x * v), (float)(a.y * u + b.y * v), (float)(a.z * u + b.z * v), (float)(a.w * u + b.w * v)));
-        }
-
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f)
-            {
-                return to;
-            }
-            return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(
