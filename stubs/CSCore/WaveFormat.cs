@@ -34,6 +34,5 @@ namespace CSCore
 
         /// <summary>Bytes per frame (one sample for every channel).</summary>
         public int BlockAlign => Channels * BitsPerSample / 8;
-        public int BytesPerSecond => SampleRate * BlockAlign;
     }
 }

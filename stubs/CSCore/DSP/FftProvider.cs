@@ -36,12 +36,6 @@ namespace CSCore.DSP
 
         public FftSize FftSize { get; }
 
-        /// <summary>Whether samples were added since the last GetFftData.</summary>
-        public bool IsNewDataAvailable
-        {
-            get { lock (_sync) return _newData; }
-        }
-
         /// <summary>Adds count interleaved samples (whole frames only); each frame is averaged to one mono value.</summary>
         public void Add(float[] samples, int count)
         {
