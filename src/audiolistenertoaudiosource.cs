@@ -82,6 +82,7 @@ public class audiolistenertoaudiosource : MonoBehaviour
         {
             // Builds a new capture each time, so the previous one must already be stopped.
             StartCapture();
+            audioSource.Play();
         }
         else
         {

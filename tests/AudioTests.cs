@@ -26,8 +26,8 @@ namespace UnityScripts.Tests
     {
         private const int Rate = 48000;
 
-        /// <summary>Makes 0.1 s of stereo float audio at 48 kHz and names it as the system sound (null: silence).</summary>
-        private static void UseWav(Func<int, (float left, float right)> frame)
+        /// <summary>Makes stereo float audio at 48 kHz (0.1 s unless given) and names it as the system sound (null: silence).</summary>
+        private static void UseWav(Func<int, (float left, float right)> frame, int frames = Rate / 10)
         {
             if (frame == null)
             {
@@ -37,7 +37,7 @@ namespace UnityScripts.Tests
             string path = Path.Combine(Directory.CreateTempSubdirectory("audio-tests").FullName, "sound.wav");
             using (var writer = new WaveFileWriter(path, WaveFormat.CreateIeeeFloatWaveFormat(Rate, 2)))
             {
-                for (int i = 0; i < Rate / 10; i++)
+                for (int i = 0; i < frames; i++)
                 {
                     writer.WriteSample(frame(i).left);
                     writer.WriteSample(frame(i).right);
@@ -155,7 +155,7 @@ namespace UnityScripts.Tests
 
         // Job 19
         [Fact]
-        public void ListenerToSource_EncodesPcm16AndPlaysItBack_ToggleSwitchesCapture()
+        public void ListenerToSource_EncodesPcm16AndPlaysItBack_ToggleSwitchesCaptureAndPlayback()
         {
             UseWav(i => (0.5f, -0.25f));
             var packets = new ConcurrentQueue<byte[]>();
@@ -187,9 +187,23 @@ namespace UnityScripts.Tests
             RunRealtime(0.05f);
             Assert.Equal(count, packets.Count);
 
+            // The system sound is now a 1 s ramp, so the order of the played samples shows.
+            UseWav(i => (i / (float)Rate, -i / (float)Rate), Rate);
             script.toggleaudioonoff.isOn = true;
-            RunRealtime(0.5f, () => packets.Count > count);
+            RunRealtime(0.2f);
             Assert.True(packets.Count > count);
+            Assert.True(source.isPlaying);
+            Thread.Sleep(30);
+            Scene.RunFrame(Step);
+            source.GetOutputData(left, 0);
+            source.GetOutputData(right, 1);
+            for (int i = 1; i < left.Length; i++)
+                Assert.Equal(1f / Rate, left[i] - left[i - 1], 6);
+            Assert.Equal(-left.Last(), right.Last());
+            // The queue drains: what plays lags what was captured by less than 50 ms.
+            short[] ramp = PacketShorts(packets.Last());
+            float captured = ramp[ramp.Length - 2] / 32767f;
+            Assert.InRange(left.Last(), captured - 0.05f, captured);
             script.toggleaudioonoff.isOn = false;
         }
 
