@@ -11,9 +11,9 @@ namespace Example
 {
     /// <summary>
     /// Scene "remote": a 640x360 desktop streamed by a capture manager to a control manager whose
-    /// viewer the camera looks at; clicks, a double click, scroll, typed keys, a virtual key and
-    /// joystick clicks go back to the desktop; the server's control panel sets the port and the
-    /// capture settings and starts and stops the server.
+    /// viewer the camera looks at; clicks, a double click, scroll, typed keys, a virtual key,
+    /// joystick clicks and text typed on the on-screen keyboard go back to the desktop; the server's
+    /// control panel sets the port and the capture settings and starts and stops the server.
     /// </summary>
     public static class RemoteScene
     {
@@ -117,7 +117,10 @@ namespace Example
                 (3.3f, () => button.SimulateClick = true),
                 (3.6f, () => { module.portinput.text = "40321"; module.setserverport(); module.servertoggle.isOn = true; PrintServer(module); }),
                 (3.8f, () => { module.servertoggle.isOn = false; PrintServer(module); }),
-                (3.9f, () => module.Resettodefault()));
+                (3.9f, () => module.Resettodefault()),
+                (4.0f, () => { control.GetFMRemoteDesktopControl().Action_EnableTouchKeyBoard(); TouchScreenKeyboard.LastOpened.text = "Hi!"; }),
+                (4.1f, () => TouchScreenKeyboard.LastOpened.text = "Hi"),
+                (4.2f, () => control.GetFMRemoteDesktopControl().Action_DisableTouchKeyBoard()));
 
             Console.WriteLine("this machine: " + module.myipaddress.text);
             Console.WriteLine("frames received: " + frames + ", first " + firstFrame + ", remote OS " + control.GetFMRemoteDesktopControl().Decoder.GetFMDesktopSystemOS);

@@ -92,12 +92,19 @@ namespace UnityScripts.Tests
             m.DesktopCaptureSettings.Resolution = new Vector2(160, 90);
             m.DesktopCaptureSettings.StreamFPS = 10;
             m.DesktopCaptureSettings.ChromaSubsampling = FMChromaSubsamplingOption.Chroma444;
+            m.DesktopCaptureSettings.PreviewType = GameViewPreviewType.RawImage;
+            m.DesktopCaptureSettings.PreviewRawImage = new GameObject("Preview").AddComponent<RawImage>();
+            m.DesktopCaptureSettings.PreviewMeshRenderer = new GameObject("Quad").AddComponent<MeshRenderer>();
+            m.DesktopCaptureSettings.PreviewMeshRenderer.sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
             List<byte[]> frames = new List<byte[]>();
             m.DesktopCaptureSettings.OnDataByteReadyEvent.AddListener(frames.Add);
             Run(1f);
 
             Assert.InRange(frames.Count, 9, 11);
             Assert.Equal(2, m.FMDesktopMonitorCount);
+            // The preview shows the stream texture on the one PreviewType names.
+            Assert.Same(m.GetStreamTexture, m.DesktopCaptureSettings.PreviewRawImage.texture);
+            Assert.Null(m.DesktopCaptureSettings.PreviewMeshRenderer.material.mainTexture);
             GameViewDecoder decoder = new GameObject("Decoder").AddComponent<GameViewDecoder>();
             Rect rect = default;
             decoder.OnReceivedDesktopFrameRectEvent.AddListener(r => rect = r);
@@ -140,6 +147,8 @@ namespace UnityScripts.Tests
             Assert.Same(control.DesktopControlSettings.ReceivedTexture, viewer.ViewerMaterial.mainTexture);
             Assert.Equal(16f / 9f, viewer.transform.localScale.x, 3);
             Assert.Equal(new Rect(0, 0, 640, 360), control.GetFMRemoteDesktopControl().GetRemoteDesktopInfo);
+            Assert.True(control.DesktopControlSettings.IsDesktopFrame);
+            Assert.Equal(new Rect(0, 0, 640, 360), control.DesktopControlSettings.GetFMDesktopFrameRect);
 
             Input.mousePosition = OnViewer(0.25f, 0.75f);
             Run(0.1f);
@@ -159,6 +168,25 @@ namespace UnityScripts.Tests
             Assert.Equal(new byte[] { 93, 23 }, packet[^2..]);
             Assert.Equal(new short[] { 160, 90, -1, -1, 0, 1, 1 }, Array.ConvertAll(new[] { 4, 6, 8, 10, 12, 14, 16 }, i => BitConverter.ToInt16(packet, i)));
             Assert.Equal('▼', BitConverter.ToChar(packet, 18));
+
+            // The on-screen keyboard: what is typed goes out as keys with their modifiers, a removed
+            // character as Backspace; once closed, nothing.
+            Desktop.Received.Clear();
+            control.GetFMRemoteDesktopControl().Action_EnableTouchKeyBoard();
+            TouchScreenKeyboard.LastOpened.text = "Hi";
+            Run(0.2f);
+            TouchScreenKeyboard.LastOpened.text = "H";
+            Run(0.2f);
+            control.GetFMRemoteDesktopControl().Action_DisableTouchKeyBoard();
+            TouchScreenKeyboard.LastOpened.text = "Hx";
+            Run(0.2f);
+            Assert.Equal(new[] { "key LeftShift down", "key H down", "key H up", "key LeftShift up", "key I down", "key I up", "key Backspace down", "key Backspace up" }, Desktop.Received);
+
+            // A bare MJPEG frame is no desktop frame.
+            capture.DesktopCaptureSettings.OutputFormat = GameViewOutputFormat.MJPEG;
+            capture.DesktopCaptureSettings.OnRawMJPEGReadyEvent.AddListener(control.Action_ProcessMJPEGData);
+            Run(0.2f);
+            Assert.False(control.DesktopControlSettings.IsDesktopFrame);
         }
 
         // The slip: a screen-space mouse on the bottom row went to the top row (v = 1 wrapped to 0).
@@ -255,9 +283,21 @@ namespace UnityScripts.Tests
             stick.transform.position = new Vector3(0.4f, -0.2f, 1.5f);
             FMRemoteDesktopJoystick joystick = stick.AddComponent<FMRemoteDesktopJoystick>();
             joystick.TargetRemoteDesktopManager = control;
+            // A click on something other than a viewer leaves the joystick's last clicked viewer unset.
+            GameObject wall = new GameObject("Wall");
+            wall.transform.position = new Vector3(3f, -0.2f, 2f);
+            wall.transform.localScale = new Vector3(0.2f, 0.2f, 0.05f);
+            wall.AddComponent<Collider>();
+            stick.transform.position = new Vector3(3f, -0.2f, 1.5f);
+            joystick.SimulateLeftMouseButtonClick = true;
+            Run(0.6f);
+            Assert.Null(joystick.GetLastClickedFMRemoteDesktopViewer);
+            Desktop.Received.Clear();
+            stick.transform.position = new Vector3(0.4f, -0.2f, 1.5f);
             joystick.SimulateLeftMouseButtonClick = true;
             Run(0.3f);
             Assert.Equal(new[] { "move 464,252", "left down x1 at 464,252", "left up x1 at 464,252" }, Desktop.Received.GetRange(0, 3));
+            Assert.Same(control.DesktopControlSettings.DesktopViewer, joystick.GetLastClickedFMRemoteDesktopViewer);
         }
 
         [Fact]
@@ -297,6 +337,19 @@ namespace UnityScripts.Tests
             Assert.DoesNotContain(KeyCode.A, filter);
             Assert.DoesNotContain(KeyCode.None, filter);
             Assert.DoesNotContain(KeyCode.Mouse0, filter);
+
+            // A listed key that Input reports with no OnGUI event (as on macOS) is sent once; one
+            // that OnGUI reports is not sent twice.
+            BuildLinked();
+            Input.SetKeyWithoutEvent(KeyCode.LeftShift, true);
+            Run(0.1f);
+            Input.SetKeyWithoutEvent(KeyCode.LeftShift, false);
+            Run(0.1f);
+            Input.PressKey(KeyCode.Return);
+            Run(0.1f);
+            Input.ReleaseKey(KeyCode.Return);
+            Run(0.2f);
+            Assert.Equal(new[] { "key LeftShift down", "key LeftShift up", "key Return down", "key Return up" }, Desktop.Received);
         }
 
         // Job 27: the server's control panel.

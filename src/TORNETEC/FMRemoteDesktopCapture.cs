@@ -43,6 +43,8 @@ namespace TORNETEC
 
 				byte[] dataByte = Encoder.Action_EncodeDesktop(display, Settings, Manager.label);
 				Manager.dataLength = dataByte.Length;
+				if (Settings.PreviewType == GameViewPreviewType.RawImage && Settings.PreviewRawImage != null) Settings.PreviewRawImage.texture = Encoder.GetStreamTexture;
+				if (Settings.PreviewType == GameViewPreviewType.MeshRenderer && Settings.PreviewMeshRenderer != null) Settings.PreviewMeshRenderer.material.mainTexture = Encoder.GetStreamTexture;
 				switch (Settings.OutputFormat)
 				{
 					case GameViewOutputFormat.FMMJPEG:

@@ -77,12 +77,16 @@ namespace TORNETEC
 
 			private void RegisterOnReceivedTextureEvent(Texture ReceivedTexture)
 			{
+				// A desktop frame's rect event follows and sets this back to true; a bare MJPEG frame has none.
+				Settings.isDesktopFrame = false;
 				Settings.OnReceivedTextureEvent.Invoke(ReceivedTexture);
 				Settings.ReceivedTexture = ReceivedTexture;
 			}
 
 			private void RegisterOnReceivedDesktopFrameRectEvent(Rect inputRect)
 			{
+				Settings.fmDesktopFrameRect = inputRect;
+				Settings.isDesktopFrame = true;
 				Settings.OnReceivedDesktopFrameRectEvent.Invoke(inputRect);
 
 				remoteDesktopInfo = inputRect;
@@ -653,7 +657,7 @@ namespace TORNETEC
 			/// <summary>
 			/// Event codes are 0 idle, 1 down, 2 up and 3 held or dragging.
 			/// </summary>
-			private bool GetMouseButtonDown(int inputButtonID) { return remoteMouseEvent[inputButtonID] == 1; }
+			public bool GetMouseButtonDown(int inputButtonID) { return remoteMouseEvent[inputButtonID] == 1; }
 			private bool GetMouseButtonUp(int inputButtonID) { return remoteMouseEvent[inputButtonID] == 2; }
 			private bool GetMouseButtonDrag(int inputButtonID) { return remoteMouseEvent[inputButtonID] == 3; }
 			private bool GetMouseButtonPressed(int inputButtonID) { return remoteMouseEvent[inputButtonID] == 1 || remoteMouseEvent[inputButtonID] == 3; }
@@ -800,11 +804,16 @@ namespace TORNETEC
 			{
 				if (enableRemoteKeyboard)
 					UpdateKeyboardInput();
+				// Repaint is the frame's last OnGUI event, after its key events.
+				if (Event.current.type == EventType.Repaint)
+					CheckMissingKeys();
 			}
 
 			private void Update()
 			{
 				UpdateDesktopMouse();
+				if (touchKeyboard != null && touchKeyboard.active)
+					CheckNativeMobileKeyboard();
 			}
 
 			private void LateUpdate()
@@ -1032,17 +1041,45 @@ namespace TORNETEC
 
 			public void Action_EnableTouchKeyBoard()
 			{
+				touchKeyboardText = "";
+				touchKeyboard = TouchScreenKeyboard.Open(touchKeyboardText);
 			}
 
 			public void Action_DisableTouchKeyBoard()
 			{
+				if (touchKeyboard != null) touchKeyboard.active = false;
 			}
 
+			/// <summary>
+			/// Sends what was typed on the on-screen keyboard since the last frame as virtual keys, with
+			/// their modifiers, and a Backspace for each character removed.
+			/// </summary>
 			private void CheckNativeMobileKeyboard()
 			{
+				string text = touchKeyboard.text;
+				int kept = 0;
+				while (kept < text.Length && kept < touchKeyboardText.Length && text[kept] == touchKeyboardText[kept]) kept++;
+
+				for (int i = kept; i < touchKeyboardText.Length; i++)
+				{
+					EnqueueVirtualKeyDown(KeyCode.Backspace);
+					EnqueueVirtualKeyUp(KeyCode.Backspace);
+				}
+				for (int i = kept; i < text.Length; i++)
+				{
+					if (!FMRemoteDesktopPacket.RemoteKeyCode_Dictionary_ASCII.TryGetValue(text[i], out KeyCode[] keyCodes)) continue;
+					for (int k = 1; k < keyCodes.Length; k++)
+						EnqueueVirtualKeyDown(keyCodes[k]);
+					EnqueueVirtualKeyDown(keyCodes[0]);
+					EnqueueVirtualKeyUp(keyCodes[0]);
+					for (int k = 1; k < keyCodes.Length; k++)
+						EnqueueVirtualKeyUp(keyCodes[k]);
+				}
+				touchKeyboardText = text;
 			}
 
 			private TouchScreenKeyboard touchKeyboard;
+			private string touchKeyboardText = "";
 			#endregion
 			#region Coroutine
 			private const byte packetMarker = 93;

@@ -144,6 +144,10 @@ namespace TORNETEC {
             {
                 Ray _offsetRay = new Ray(transform.position, transform.forward);
                 Vector3 hitPos = targetRemoteDesktopControl.RaycastWithJoystick(_offsetRay, RaycastDistance);
+                // A left click whose ray lands on a viewer has made that viewer the control's last clicked one; the joystick keeps it.
+                if (hitPos != Vector3.zero && targetRemoteDesktopControl.GetMouseButtonDown(0)
+                    && Physics.Raycast(_offsetRay, out RaycastHit hit, RaycastDistance) && hit.collider.GetComponent<FMRemoteDesktopViewer>() != null)
+                    lastClickedFMRemoteDesktopViewer = targetRemoteDesktopControl.GetLastClickedDesktopViewer;
                 // A zero vector from the control's raycast is treated as a miss, so a real hit at
                 // the world origin would draw as a miss.
                 line.SetPosition(0, this.transform.position); //set the line's origin

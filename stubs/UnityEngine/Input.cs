@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (not Unity): what the engine gets from the player and the machine
 // (Input, Event, Screen, Time, Application) and Debug's console. The host sets the input between
-// frames with the stand-in's own calls (PressKey, ReleaseKey, SetMouseButton, mousePosition).
+// frames with the stand-in's own calls (PressKey, ReleaseKey, SetKeyWithoutEvent, SetMouseButton,
+// mousePosition).
 using System;
 using System.Collections.Generic;
 
@@ -41,6 +42,13 @@ namespace UnityEngine
                 up.Add(key);
             if (key < KeyCode.Mouse0)
                 events.Add(new Event { type = EventType.KeyUp, keyCode = key });
+        }
+
+        /// <summary>Stand-in only: presses (true) or releases (false) a key with no key event for OnGUI, as macOS does for some keys.</summary>
+        public static void SetKeyWithoutEvent(KeyCode key, bool pressed)
+        {
+            if (pressed ? held.Add(key) : held.Remove(key))
+                (pressed ? down : up).Add(key);
         }
 
         /// <summary>Stand-in only: presses (true) or releases (false) mouse button 0, 1 or 2.</summary>
@@ -193,10 +201,4 @@ namespace UnityEngine
         Mouse1 = 324,
         Mouse2 = 325,
     }
-}
-
-namespace UnityEngine
-{
-    /// <summary>The on-screen keyboard; this machine has none.</summary>
-    public sealed class TouchScreenKeyboard { }
 }

@@ -58,9 +58,9 @@ namespace UnityEngine
                 if (b.isActiveAndEnabled && started.Contains(b))
                     Call(b, "LateUpdate");
             }
+            // The frame's key events, then Repaint, its last OnGUI event.
             List<Event> events = Input.TakeEvents();
-            if (events.Count == 0)
-                events.Add(new Event { type = EventType.Repaint });
+            events.Add(new Event { type = EventType.Repaint });
             foreach (Event e in events)
             {
                 Event.current = e;
