@@ -29,8 +29,7 @@ namespace UnityEngine
         /// <summary>Stand-in only: the key goes down before the next frame, with its key event for OnGUI.</summary>
         public static void PressKey(KeyCode key)
         {
-            if (held.Add(key))
-                down.Add(key);
+            SetKeyWithoutEvent(key, true);
             if (key < KeyCode.Mouse0)
                 events.Add(new Event { type = EventType.KeyDown, keyCode = key });
         }
@@ -38,8 +37,7 @@ namespace UnityEngine
         /// <summary>Stand-in only: the key comes up before the next frame, with its key event for OnGUI.</summary>
         public static void ReleaseKey(KeyCode key)
         {
-            if (held.Remove(key))
-                up.Add(key);
+            SetKeyWithoutEvent(key, false);
             if (key < KeyCode.Mouse0)
                 events.Add(new Event { type = EventType.KeyUp, keyCode = key });
         }
