@@ -29,6 +29,10 @@ public class BuildObject : MonoBehaviour
     /// 
     Lumper TempScriptRef;
     GameObject TempObject;
+    /// <summary>
+    /// How many colliders overlap the preview now; placement is allowed again only when the last one leaves.
+    /// </summary>
+    int Overlaps;
 
     public void Place()
     {
@@ -58,8 +62,8 @@ public class BuildObject : MonoBehaviour
     /// 
     private void OnTriggerEnter(Collider col)
     {
-        // Any collider entering blocks placement; with several overlaps, the first exit unblocks
-        // it again.
+        // Any collider entering blocks placement until every overlapping collider has left.
+        Overlaps++;
         PlayerControl.AllowToBuild = false;
         BuildObjectMaterial.SetColor("_Color", new Color(1, 0, 0, 0.5f));
 
@@ -67,6 +71,8 @@ public class BuildObject : MonoBehaviour
 
     private void OnTriggerExit(Collider col)
     {
+        if (--Overlaps > 0)
+            return;
         PlayerControl.AllowToBuild = true;
         BuildObjectMaterial.SetColor("_Color", new Color(0, 1, 0, 0.5f));
 

@@ -37,10 +37,10 @@ public class Health : MonoBehaviour
                 Instantiate(DeathObject, transform.root.position, Quaternion.identity);
             }
 
-            if(GetComponent<Thumper>() != null)
+            if(transform.root.GetComponentInChildren<Thumper>() != null)
             {
-                Thumper ThumperInst = GetComponent<Thumper>();
-                // Hands the Thumper's lerps back before destroying it, so they do not keep running
+                Thumper ThumperInst = transform.root.GetComponentInChildren<Thumper>();
+                // Hands the unit's Thumper's lerps back before destroying it, so they do not keep running
                 // against a destroyed object.
                 ValdeVan.Lerp.Return(ThumperInst.TargetRefreshLerp, false);
                 ValdeVan.Lerp.Return(ThumperInst.FireLerp, false);

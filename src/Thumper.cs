@@ -193,13 +193,13 @@ public class Thumper: MonoBehaviour {
 
             if (UnitsInRange.Count != OldArrayLength)
             {
-                // Reallocated only when the count changes; stored positions then match by index
-                // only while list order is stable.
+                // Reallocated only when the count changes; stored positions and sight results then
+                // match by index only while list order is stable.
                 OldPostionsOfTargets = new Vector3[UnitsInRange.Count];
+                TempInSight = new bool[UnitsInRange.Count];
             }
 
             TempDistances = new float[UnitsInRange.Count];
-            TempInSight = new bool[UnitsInRange.Count];
 
             //// Loops through all amounts
             for (int i = 0; i < UnitsInRange.Count; i++)
@@ -214,7 +214,7 @@ public class Thumper: MonoBehaviour {
                         if (Physics.Linecast(SightPoint.position, UnitsInRange[i].transform.position, out Hit, All, QueryTriggerInteraction.Ignore))
                         {
                             /// feel that there is a better to check this... as if some will be unexpected effect(Like the target will swtich sometimes)
-                            if (Hit.collider.gameObject == gameObject)
+                            if (Hit.collider.gameObject != UnitsInRange[i])
                             {
                                 TempInSight[i] = true;
                             }
@@ -233,7 +233,7 @@ public class Thumper: MonoBehaviour {
                             if (Physics.Linecast(SightPoint.position, UnitsInRange[i].transform.position, out Hit, All, QueryTriggerInteraction.Ignore))
                             {
                                 /// feel that there is a better to check this... as if some will be unexpected effect(Like the target will swtich sometimes)
-                                if (Hit.collider.gameObject == gameObject)
+                                if (Hit.collider.gameObject != UnitsInRange[i])
                                 {
                                     TempInSight[i] = true;
                                 }

@@ -94,12 +94,17 @@ namespace UnityScripts.Tests
             Click(0, lumper.transform.position);
             Click(1, Vector3.zero);
 
+            Box3(Make("Rock", new Vector3(-8, 0, 3)), new Vector3(2, 2, 2));
             Aim(new Vector3(-8, 0, 0));
             Run(0.1f);
             Near(new Vector3(-8, 0, 0), build.transform.position);
             Assert.Equal(new Color(1, 0, 0, 0.5f), build.BuildObjectMaterial.GetColor("_Color"));
             Assert.False(control.AllowToBuild);
-            Click(0, new Vector3(-8, 0, 0));
+            // The worker leaves the preview but the rock still overlaps it.
+            Aim(new Vector3(-6, 0, 0));
+            Run(0.1f);
+            Assert.Equal(new Color(1, 0, 0, 0.5f), build.BuildObjectMaterial.GetColor("_Color"));
+            Click(0, new Vector3(-6, 0, 0));
             Assert.Null(GameObject.Find("Template"));
 
             Aim(new Vector3(10, 0, 0));
@@ -210,6 +215,20 @@ namespace UnityScripts.Tests
             Assert.Equal(30, far.currentHealth);
         }
 
+        // A wall hides the nearer hostile; it stays ignored on the next refresh, when nothing has moved.
+        [Fact]
+        public void TheTurretTargetsOnlyHostilesInSight()
+        {
+            Thumper thumper = Turret(Vector3.zero, Prefabs());
+            Box3(Make("Wall", new Vector3(5, 0, 0)), new Vector3(1, 10, 10));
+            Enemy(new Vector3(10, 0, 0));
+            Enemy(new Vector3(0, 0, 15), 1000);
+            Run(2.5f);
+            Near(Vector3.forward, -thumper.Turret.forward);
+            Run(2f);
+            Near(Vector3.forward, -thumper.Turret.forward);
+        }
+
         // Job 15: the shot passes through a player unit and hits the enemy behind it.
         [Fact]
         public void AProjectilePassesPlayerUnitsAndDamagesEveryPartOfTheUnitItHits()
@@ -234,8 +253,10 @@ namespace UnityScripts.Tests
             Assert.True(shot == null);
         }
 
-        [Fact]
-        public void AtZeroHealthTheWholeUnitDiesLeavingItsDeathObjectAndTheTurretsLerps()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AtZeroHealthTheWholeUnitDiesLeavingItsDeathObjectAndTheTurretsLerps(bool killedByTheHead)
         {
             Transform prefabs = Prefabs();
             Thumper thumper = Turret(new Vector3(0, 0, 0), prefabs, "EnemyUnit");
@@ -244,11 +265,12 @@ namespace UnityScripts.Tests
             health.DeathObject = Make("Wreck", Vector3.zero, prefabs);
             Health head = thumper.Turret.gameObject.AddComponent<Health>();
             head.MaxHealth = 30;
+            head.DeathObject = health.DeathObject;
             Run(0.5f);
             head.Damage(20);
             Assert.Equal(10, health.currentHealth);
             Assert.NotNull(GameObject.Find("Thumper"));
-            health.Damage(10);
+            (killedByTheHead ? head : health).Damage(10);
             Run(Step);
             Assert.Null(GameObject.Find("Thumper"));
             Near(Vector3.zero, GameObject.Find("Wreck").transform.position);
