@@ -68,6 +68,12 @@ public class audiolistenerrecorder : MonoBehaviour
     void OnDestroy()
     {
         _realtimeAudio.StopListen();
+        // A recording still running is stopped, so its file is completed and closed.
+        if (isrecording == true)
+        {
+            isrecording = false;
+            StopCaptureSpeakersToWave();
+        }
     }
 
     // Runs on the capture's thread for each spectrum. Values under ThresholdToMin move towards 0
@@ -105,9 +111,14 @@ public class audiolistenerrecorder : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Alpha8))
         {
             Debug.Log("CSCORE START CAPTURE");
-            // switcho blocks a second start for 2 seconds, and the timer below clears it.
+            // switcho blocks a second start for 2 seconds, and the timer below clears it. A later
+            // start first stops the running recording, closing its file.
             if (switcho != true)
             {
+                if (isrecording == true)
+                {
+                    StopCaptureSpeakersToWave();
+                }
                 isrecording = true;
                 StartCoroutine(CaptureSpeakersToWave());
                 switcho = true;
@@ -120,8 +131,7 @@ public class audiolistenerrecorder : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Alpha9))
         {
             Debug.Log("CSCORE STOP CAPTURE");
-            // Stopping is ignored unless a recording was started, so _capture exists before Stop
-            // runs.
+            // Stopping is ignored unless a recording was started.
             if (isrecording == true)
             {
                 isrecording = false;
@@ -163,7 +173,7 @@ public class audiolistenerrecorder : MonoBehaviour
         // Covers a stop requested before the capture started.
         if (isrecording == false)
         {
-            _capture.Stop();
+            StopCaptureSpeakersToWave();
         }
 
         yield return null;
@@ -171,8 +181,9 @@ public class audiolistenerrecorder : MonoBehaviour
     public void StopCaptureSpeakersToWave()
     {
         Debug.Log("CSCORE STOPPED BUTTON PRRESSED");
-        _capture.Stop();
-        _capture.Dispose();
+        // _capture is still null when the stop comes in the same frame as the first start.
+        _capture?.Stop();
+        _capture?.Dispose();
         if (_waveWriter != null)
         {
             // Disposing the writer closes the file; it runs after the capture has stopped so no

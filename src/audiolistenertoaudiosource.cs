@@ -66,6 +66,11 @@ public class audiolistenertoaudiosource : MonoBehaviour
         capture.Start();
     }
 
+    void OnDestroy()
+    {
+        StopCapture();
+    }
+
     private void StopCapture()
     {
         if (capture != null)
@@ -80,7 +85,8 @@ public class audiolistenertoaudiosource : MonoBehaviour
     {
         if (toggleaudioonoff.isOn == true)
         {
-            // Builds a new capture each time, so the previous one must already be stopped.
+            // Builds a new capture each time, so a running one is stopped first.
+            StopCapture();
             StartCapture();
             audioSource.Play();
         }

@@ -263,6 +263,39 @@ namespace UnityScripts.Tests
             }
         }
 
+        // Key 8 after 2 s closes the running recording before the next; destroying the recorder closes the last.
+        [Fact]
+        public void Recorder_ARestartOrDestroyCompletesTheRunningWav()
+        {
+            UseWav(i => (0.5f, -0.5f));
+            string dir = Directory.CreateTempSubdirectory("audio-rec").FullName;
+            string cwd = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(dir);
+            try
+            {
+                var recorder = Recorder();
+                Key(KeyCode.Alpha8);
+                RunRealtime(0.2f);
+                Run(2f);
+                Key(KeyCode.Alpha8);
+                RunRealtime(0.2f);
+                UnityEngine.Object.Destroy(recorder.gameObject);
+                Scene.RunFrame(Step);
+
+                string[] files = Directory.GetFiles(dir);
+                Assert.Equal(2, files.Length);
+                foreach (string file in files)
+                {
+                    using (var reader = new WaveFileReader(file))
+                        Assert.InRange(reader.TotalTime.TotalSeconds, 0.1, 0.5);
+                }
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+            }
+        }
+
         // Job 21: a 1000 Hz tone peaks in value 2 of 64 (375 Hz each at 48 kHz); silence is idle.
         [Theory]
         [InlineData(true)]
