@@ -331,6 +331,8 @@ namespace UnityScripts.Tests
             Assert.Equal(0x41, (int)FMRemoteDesktopPacket.RemoteKeyCode_WIN.A);
             Assert.Equal(91, (int)FMRemoteDesktopPacket.RemoteKeyCode_WIN.LeftCommand);
             Assert.Equal(0, (int)FMRemoteDesktopPacket.RemoteKeyCode_OSX.A);
+            Assert.Equal((56, 57), ((int)FMRemoteDesktopPacket.RemoteKeyCode_OSX.LeftShift, (int)FMRemoteDesktopPacket.RemoteKeyCode_OSX.CapsLock));
+            Assert.Equal((114, 123), ((int)FMRemoteDesktopPacket.RemoteKeyCode_WIN.F3, (int)FMRemoteDesktopPacket.RemoteKeyCode_WIN.F12));
             List<KeyCode> filter = FMRemoteDesktopPacket.MacMissingKeyCodesFilter();
             Assert.Contains(KeyCode.LeftShift, filter);
             Assert.Contains(KeyCode.Alpha1, filter);
