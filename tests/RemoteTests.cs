@@ -282,6 +282,9 @@ namespace UnityScripts.Tests
             GameObject stick = new GameObject("Joystick");
             stick.transform.position = new Vector3(0.4f, -0.2f, 1.5f);
             FMRemoteDesktopJoystick joystick = stick.AddComponent<FMRemoteDesktopJoystick>();
+            // A click asked for before a manager is assigned does not block the later ones.
+            joystick.SimulateLeftMouseButtonClick = true;
+            Run(0.1f);
             joystick.TargetRemoteDesktopManager = control;
             // A click on something other than a viewer leaves the joystick's last clicked viewer unset.
             GameObject wall = new GameObject("Wall");
@@ -298,6 +301,18 @@ namespace UnityScripts.Tests
             Run(0.3f);
             Assert.Equal(new[] { "move 464,252", "left down x1 at 464,252", "left up x1 at 464,252" }, Desktop.Received.GetRange(0, 3));
             Assert.Same(control.DesktopControlSettings.DesktopViewer, joystick.GetLastClickedFMRemoteDesktopViewer);
+
+            // A virtual key the ray clicks is typed in joystick-only mode too.
+            GameObject key = new GameObject("Key");
+            key.transform.position = new Vector3(-0.5f, -0.8f, 2f);
+            key.transform.localScale = new Vector3(0.2f, 0.2f, 0.05f);
+            key.AddComponent<Collider>();
+            key.AddComponent<FMRemoteDesktopVirtualKey>().Character = 'k';
+            stick.transform.position = new Vector3(-0.5f, -0.8f, 1.5f);
+            Desktop.Received.Clear();
+            joystick.SimulateLeftMouseButtonClick = true;
+            Run(0.3f);
+            Assert.Equal(new[] { "key K down", "key K up" }, Desktop.Received.FindAll(r => r.StartsWith("key")));
         }
 
         [Fact]

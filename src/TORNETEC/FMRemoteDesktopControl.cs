@@ -781,7 +781,7 @@ namespace TORNETEC
 
 			private bool CheckRemoteKeys()
 			{
-				if (remotePointerType == FMRemoteDesktopInputType.AnyRaycast || remotePointerType == FMRemoteDesktopInputType.ScreenRaycastOnly)
+				if (remotePointerType == FMRemoteDesktopInputType.AnyRaycast || remotePointerType == FMRemoteDesktopInputType.ScreenRaycastOnly || remotePointerType == FMRemoteDesktopInputType.JoystickRaycastOnly)
 				{
 					if (AppendQueueVirtualKeys.Count > 0)
 					{

@@ -82,9 +82,9 @@ namespace TORNETEC {
 
         void CheckSimulation()
         {
-            // Only one simulated click runs at a time; flags set meanwhile stay set and are
-            // handled once it finishes.
-            if (isSimulating) return;
+            // Only one simulated click runs at a time; flags set meanwhile, or while there is no
+            // initialised control to click with, stay set and are handled once it is free.
+            if (isSimulating || targetRemoteDesktopControl == null) return;
 
             // Handles at most one button per frame, in the order left, right, middle.
             if (SimulateLeftMouseButtonClick)
@@ -158,22 +158,22 @@ namespace TORNETEC {
         }
 
         /// <summary>
-        /// These are meant to be bound to input events. They have no null check, so they need an
-        /// initialised DesktopControl manager.
+        /// These are meant to be bound to input events. Without an initialised DesktopControl
+        /// manager they do nothing.
         /// </summary>
         public void Action_TriggerRayWithMouseLeft(int inputEventID)
         {
-            targetRemoteDesktopControl.SetRemoteMouseEvent(0, inputEventID);
+            if (targetRemoteDesktopControl != null) targetRemoteDesktopControl.SetRemoteMouseEvent(0, inputEventID);
         }
 
         public void Action_TriggerRayWithMouseRight(int inputEventID)
         {
-            targetRemoteDesktopControl.SetRemoteMouseEvent(1, inputEventID);
+            if (targetRemoteDesktopControl != null) targetRemoteDesktopControl.SetRemoteMouseEvent(1, inputEventID);
         }
 
         public void Action_TriggerRayWithMouseMiddle(int inputEventID)
         {
-            targetRemoteDesktopControl.SetRemoteMouseEvent(2, inputEventID);
+            if (targetRemoteDesktopControl != null) targetRemoteDesktopControl.SetRemoteMouseEvent(2, inputEventID);
         }
 
     }
