@@ -394,9 +394,9 @@ namespace TORNETEC
 				// Only buttons 0 to 2 are tracked. Other indices are ignored.
 				if (inputMouseIndex < 0 || inputMouseIndex > 2) return;
 				remoteMouseEvent[inputMouseIndex] = inputEventID;	
-				// The event is protected for two update steps, so external callers' down or up
-				// states are not promoted to drag or cleared at once.
-				ignoreAutoRefreshMouseEventCount = 2;
+				// The event is protected for one update step per button, one whole update, so
+				// external callers' down or up states are not promoted to drag or cleared at once.
+				ignoreAutoRefreshMouseEventCount = 3;
 			}
 
 
@@ -710,7 +710,7 @@ namespace TORNETEC
 				for (int i = 0; i <= 2; i++)
 				{
 					// The countdown is shared by all three buttons and goes down once per button
-					// per frame. So 2 protected steps last less than one frame of three buttons.
+					// per frame. So 3 protected steps last one frame of three buttons.
 					if (ignoreAutoRefreshMouseEventCount == 0)
 					{
 						// Down becomes held and up becomes idle, so each down or up state is
@@ -1185,8 +1185,8 @@ namespace TORNETEC
 			public void Action_ProcessImageData(byte[] _byteData)
 			{
 				// Control packets that reach this input are dropped. Only other data goes to the
-				// decoder, which must already exist.
-				if (!isPacketData(_byteData))
+				// decoder, and none before the delayed InitGameViewDecoder has created it.
+				if (!isPacketData(_byteData) && Decoder != null)
 				{
 					Decoder.Action_ProcessImageData(_byteData);
 				}
@@ -1198,7 +1198,7 @@ namespace TORNETEC
 			/// <param name="_byteData">Byte data.</param>
 			public void Action_ProcessMJPEGData(byte[] _byteData)
 			{
-				if (!isPacketData(_byteData))
+				if (!isPacketData(_byteData) && Decoder != null)
 				{
 					Decoder.Action_ProcessMJPEGData(_byteData);
 				}

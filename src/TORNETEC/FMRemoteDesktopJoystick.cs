@@ -153,7 +153,7 @@ namespace TORNETEC {
                 line.SetPosition(0, this.transform.position); //set the line's origin
 
                 //if hit nothing, set the end of the ray to the farest
-                line.SetPosition(1, (hitPos == new Vector3(0.0f, 0.0f, 0.0f)) ? transform.position + _offsetRay.direction * 0.125f : hitPos);
+                line.SetPosition(1, (hitPos == new Vector3(0.0f, 0.0f, 0.0f)) ? transform.position + _offsetRay.direction * RaycastDistance : hitPos);
             }
         }
 

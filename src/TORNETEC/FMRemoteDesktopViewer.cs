@@ -87,6 +87,7 @@ namespace TORNETEC
         {
             // The shader receives the cursor toggle and texture even when CursorTexture is null.
             // The size and position values below are only refreshed when a texture exists.
+            if (ViewerMaterial == null) { return; }
             ViewerMaterial.SetFloat("_ShowCursor", ShowCursorTexture ? 1f : 0f);
             ViewerMaterial.SetTexture("_CursorTex", CursorTexture);
             if(CursorTexture)
@@ -132,7 +133,7 @@ namespace TORNETEC
             {
                 try { ViewerMaterial = new Material(Shader.Find("Unlit/Texture")); }catch(System.Exception e) { Debug.LogWarning(e); }
             }
-            ViewerMaterial.hideFlags = HideFlags.None;
+            if (ViewerMaterial != null) { ViewerMaterial.hideFlags = HideFlags.None; }
 
             // Loads the default cursor only when none is assigned, so an inspector-assigned
             // texture is kept.
