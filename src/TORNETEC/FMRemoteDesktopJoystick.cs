@@ -82,9 +82,9 @@ namespace TORNETEC {
 
         void CheckSimulation()
         {
-            // Only one simulated click runs at a time; flags set meanwhile stay set and are
-            // handled once it finishes.
-            if (isSimulating) return;
+            // Only one simulated click runs at a time; flags set meanwhile, or while there is no
+            // initialised control to click with, stay set and are handled once it is free.
+            if (isSimulating || targetRemoteDesktopControl == null) return;
 
             // Handles at most one button per frame, in the order left, right, middle.
             if (SimulateLeftMouseButtonClick)
@@ -153,27 +153,27 @@ namespace TORNETEC {
                 line.SetPosition(0, this.transform.position); //set the line's origin
 
                 //if hit nothing, set the end of the ray to the farest
-                line.SetPosition(1, (hitPos == new Vector3(0.0f, 0.0f, 0.0f)) ? transform.position + _offsetRay.direction * 0.125f : hitPos);
+                line.SetPosition(1, (hitPos == new Vector3(0.0f, 0.0f, 0.0f)) ? transform.position + _offsetRay.direction * RaycastDistance : hitPos);
             }
         }
 
         /// <summary>
-        /// These are meant to be bound to input events. They have no null check, so they need an
-        /// initialised DesktopControl manager.
+        /// These are meant to be bound to input events. Without an initialised DesktopControl
+        /// manager they do nothing.
         /// </summary>
         public void Action_TriggerRayWithMouseLeft(int inputEventID)
         {
-            targetRemoteDesktopControl.SetRemoteMouseEvent(0, inputEventID);
+            if (targetRemoteDesktopControl != null) targetRemoteDesktopControl.SetRemoteMouseEvent(0, inputEventID);
         }
 
         public void Action_TriggerRayWithMouseRight(int inputEventID)
         {
-            targetRemoteDesktopControl.SetRemoteMouseEvent(1, inputEventID);
+            if (targetRemoteDesktopControl != null) targetRemoteDesktopControl.SetRemoteMouseEvent(1, inputEventID);
         }
 
         public void Action_TriggerRayWithMouseMiddle(int inputEventID)
         {
-            targetRemoteDesktopControl.SetRemoteMouseEvent(2, inputEventID);
+            if (targetRemoteDesktopControl != null) targetRemoteDesktopControl.SetRemoteMouseEvent(2, inputEventID);
         }
 
     }
