@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using ValdeVan;
@@ -119,6 +120,11 @@ namespace UnityScripts.Tests
             Lerp.StartReservedS(s, x => text = x);
             Run(0.4f);
             Assert.Equal("abc", text);
+            // Started again as a pool lerp to a longer string, it does not read the last text.
+            s.TypeStringOut = false; s.SamplingType = LerpS.TypeOfSampling.FromPool; s.PoolOfCharactersToUse = new[] { 'x', 'y' }; s.EnforceRandomness = true; s.EndString = "abcdef";
+            Lerp.StartReservedS(s);
+            Run(0.4f);
+            Assert.Equal("abcdef", text);
 
             // A reserved worker put back at the head of the pool is taken by the next Lerp.Start.
             float g = 0;
@@ -338,6 +344,7 @@ namespace UnityScripts.Tests
         [InlineData(1, 4.3f, 0f, 2, 2)]
         [InlineData(2, 0.55f, 1f, 0, 0)]
         [InlineData(3, 0.25f, 0.15625f, 0, 0)]
+        [InlineData(4, 2.3f, 1f, 2, 0)]
         public void OptionsShapeTheTween(int option, float seconds, float expected, int ends, int rewinds)
         {
             float f = -1; int ended = 0, rewound = 0;
@@ -348,6 +355,7 @@ namespace UnityScripts.Tests
                 new[] { Option.Actions(end, rewind), Option.Looping(4, 2) },
                 new[] { Option.UseSpeed() },
                 new[] { Option.Interpolation(TypeOfInterpolation.SmoothStep) },
+                new[] { Option.Actions(end, rewind), Option.Looping(3, 2) },
             };
             // With UseSpeed the time given is a speed: 1 unit at 2 units a second takes 0.5 s.
             Lerp.Start(0f, 1f, option == 2 ? 2f : 1f, x => f = x, options[option]);
@@ -355,6 +363,56 @@ namespace UnityScripts.Tests
             Assert.Equal(expected, f, 2);
             Assert.Equal(ends, ended);
             Assert.Equal(rewinds, rewound);
+        }
+
+        // Started again, a limited loop runs all its loops again; a reserved LerpV's speed lerp takes distance / Speed each time.
+        [Fact]
+        public void RestartedLoopsAndSpeedLerpsRunAsAtFirst()
+        {
+            Transform target = new GameObject("Target").transform;
+            LerpT path = new GameObject("Path").AddComponent<LerpT>();
+            path.Target = target; path.TypeOfLoop = 3; path.NumberOfLoops = 2;
+            path.Segments.Add(Leg(Vector3.zero, new Vector3(10, 0, 0), 0.5f));
+            LerpV v = Lerp.ReserveV(), fast = Lerp.ReserveV();
+            v.TypeOfLoop = 3; v.NumberOfLoops = 2; v.TimeToTake = 0.5f;
+            float f = 0;
+            fast.TypeToBeLerped = TypeToLerp.Single; fast.LerpData.endFloat = 2f; fast.TimeToTake = 1f; fast.Speed = 4f; fast.UseSpeed = true; fast.LerpData.returnFloat = x => f = x;
+            for (int i = 0; i < 2; i++)
+            {
+                path.start(); v.start(); fast.start(); f = 0;
+                Run(0.6f);
+                Assert.Equal(2f, f);
+                Run(0.15f);
+                Assert.InRange(target.position.x, 3f, 7f);
+                Run(0.5f);
+                Assert.False(v.isRunning);
+            }
+        }
+
+        // A LerpV set to run on start runs to its end; its text values keep every digit, in any culture.
+        [Fact]
+        public void RunOnStartAndTextValuesReachTheirEnds()
+        {
+            LerpV runs = new GameObject("V").AddComponent<LerpV>();
+            float f = 0; Vector3 v = default; Vector2 w = default; Quaternion q = default;
+            runs.RunOnStart = true; runs.TimeToTake = 0.5f; runs.TypeToBeLerped = TypeToLerp.Single; runs.LerpData.endFloat = 1f; runs.LerpData.returnFloat = x => f = x;
+            Quaternion small = Quaternion.Euler(0, 0.01f, 0);
+            Lerp.Start(Vector3.zero, new Vector3(0.123f, 0, 0), 0.5f, x => v = x);
+            Lerp.Start(Quaternion.identity, small, 0.5f, x => q = x);
+            CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            try
+            {
+                CultureInfo.CurrentCulture = comma;
+                Lerp.Start(Vector2.zero, new Vector2(1.5f, 0.25f), 0.5f, x => w = x);
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
+            Run(0.6f);
+            Assert.Equal(1f, f);
+            Assert.Equal(new Vector3(0.123f, 0, 0), v);
+            Assert.Equal(small.y, q.y, 6);
+            Assert.Equal(new Vector2(1.5f, 0.25f), w);
         }
 
         private class Receiver : MonoBehaviour

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
+using System.Globalization;
 
 namespace ValdeVan {
 	/// <summary>
@@ -63,8 +64,8 @@ namespace ValdeVan {
 			}
 
 		    /// <summary>
-		    /// Values arrive as their ToString text and are parsed back, so precision is limited to
-		    /// what ToString printed and parsing follows the current culture.
+		    /// Values arrive as their invariant-culture text and are parsed back in that culture;
+		    /// Start writes the float components in full, so no digit is lost.
 		    /// </summary>
 		    private static void MapData<T>(string StartValue, string EndValue, Action<T> A, LerpSettings[] Options){
                 T TempDataForType = default(T);
@@ -82,16 +83,16 @@ namespace ValdeVan {
 									TempValue.LerpData.endBool = bool.Parse(EndValue);
 									break;
 								case TypeCode.Int32:
-									TempValue.LerpData.startInt = int.Parse(StartValue);
-									TempValue.LerpData.endInt = int.Parse(EndValue);
+									TempValue.LerpData.startInt = int.Parse(StartValue, CultureInfo.InvariantCulture);
+									TempValue.LerpData.endInt = int.Parse(EndValue, CultureInfo.InvariantCulture);
 									break;
 								case TypeCode.Single:
-									TempValue.LerpData.startFloat = float.Parse(StartValue);
-									TempValue.LerpData.endFloat = float.Parse(EndValue);
+									TempValue.LerpData.startFloat = float.Parse(StartValue, CultureInfo.InvariantCulture);
+									TempValue.LerpData.endFloat = float.Parse(EndValue, CultureInfo.InvariantCulture);
 									break;
 								case TypeCode.Double:
-									TempValue.LerpData.startDouble = double.Parse(StartValue);
-									TempValue.LerpData.endDouble = double.Parse(EndValue);
+									TempValue.LerpData.startDouble = double.Parse(StartValue, CultureInfo.InvariantCulture);
+									TempValue.LerpData.endDouble = double.Parse(EndValue, CultureInfo.InvariantCulture);
 									break;
 							}
 						}else { //MultiValue
@@ -104,25 +105,26 @@ namespace ValdeVan {
 								// The substring drops the surrounding brackets of the ToString
 								// output: one character each side for vectors and quaternions, and
 								// the "RGBA(" prefix plus ")" for Color. For "(1.0, 2.0)" with
-								// offsets 1 and 2 this leaves "1.0, 2.0".
+								// offsets 1 and 2 this leaves "1.0, 2.0"; the invariant culture's
+								// decimal point keeps the commas for the split.
 								string[] StartArray = StartValue.Substring(StartOffset, StartValue.Length - EndOffset).Split(',');
 								string[] EndArray = EndValue.Substring(StartOffset, EndValue.Length - EndOffset).Split(',');
 							
 								// Components past the second default to 0, so a Vector2 string
 								// fills only X and Y and Vector3 leaves W at 0.
 								float Z1 = 0; float W1 = 0;
-								float X2 = float.Parse(StartArray[0]); float Y2 = float.Parse(StartArray[1]);
+								float X2 = float.Parse(StartArray[0], CultureInfo.InvariantCulture); float Y2 = float.Parse(StartArray[1], CultureInfo.InvariantCulture);
 						       if (StartArray.Length > 2) {
-													Z1 = float.Parse(StartArray[2]);
+													Z1 = float.Parse(StartArray[2], CultureInfo.InvariantCulture);
                                         } if (StartArray.Length > 3) {
-													W1 = float.Parse(StartArray[3]);
+													W1 = float.Parse(StartArray[3], CultureInfo.InvariantCulture);
 								}
-								float X3 = float.Parse(EndArray[0]); float Y3 = float.Parse(EndArray[1]);
+								float X3 = float.Parse(EndArray[0], CultureInfo.InvariantCulture); float Y3 = float.Parse(EndArray[1], CultureInfo.InvariantCulture);
 								float Z2 = 0; float W2 = 0;
 								if (EndArray.Length > 2) {
-									Z2 = float.Parse(EndArray[2]);
+									Z2 = float.Parse(EndArray[2], CultureInfo.InvariantCulture);
 								} if (EndArray.Length > 3) {
-									W2 = float.Parse(EndArray[3]);
+									W2 = float.Parse(EndArray[3], CultureInfo.InvariantCulture);
 								}
 
                        if (TypeCollect == AllowedTypes[4]) { //Vector2
@@ -296,10 +298,14 @@ namespace ValdeVan {
 								}
 						}
 						TempValue.TimeToTake = TimeToTake;
+						TempValue.Speed = TimeToTake; //With the UseSpeed option the time given is the speed.
 						TempValue.UseSpeed = false;
 						// MapData runs after TimeToTake and UseSpeed are set, so a Speed option
-						// applied inside it turns UseSpeed back on.
-						MapData(startValue.ToString(), endValue.ToString(), Progress, Options);
+						// applied inside it turns UseSpeed back on. Floats, doubles and the
+						// components of vectors, quaternions and colours are written round-trip ("R"),
+						// since the default text of the latter rounds them.
+						string Form = TempType > 2 ? "R" : null;
+						MapData(startValue is IFormattable S ? S.ToString(Form, CultureInfo.InvariantCulture) : startValue.ToString(), endValue is IFormattable E ? E.ToString(Form, CultureInfo.InvariantCulture) : endValue.ToString(), Progress, Options);
 						TempValue.TypeToBeLerped = (TypeToLerp)TempType;
 						TempValue.start();
 					}
@@ -367,6 +373,7 @@ namespace ValdeVan {
 							TempValue.LerpData.endTexture = EndTexture;
 							TempValue.LerpData.returnTexture = Progress;
 							TempValue.TimeToTake = TimeToTake;
+							TempValue.Speed = TimeToTake;
 							TempValue.TypeToBeLerped = TypeToLerp.Texture;
 						TempValue.start();
 				}
@@ -377,6 +384,7 @@ namespace ValdeVan {
 							TempValue.LerpData.endCurve = EndCurve;
 							TempValue.LerpData.returnCurve = Progress;
 							TempValue.TimeToTake = TimeToTake;
+							TempValue.Speed = TimeToTake;
 							TempValue.TypeToBeLerped = TypeToLerp.Curve;
 						TempValue.start();
 				}

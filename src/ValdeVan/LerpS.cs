@@ -55,7 +55,7 @@ namespace ValdeVan{
 			TimeToTakePerChar = TimeToTake / TempCharForEnd.Length;
 				CurrentCharactorNumber = 0; OldCharactorNumber = -1;
 			isRunning = true;
-			Timer = 0; TimerForCharacter = 0;
+			Timer = 0; TimerForCharacter = 0; TempString = "";
 		}
 
 		private void Update() { //The Heart of the Lerp

@@ -124,6 +124,7 @@ namespace ValdeVan
                 // a 2-second segment starts at 2.
                 Timer = Mathf.Clamp(T, 0, Segments[Segment].TimeToTake);
                 isRunning = true;
+                LoopCount = 0;
                 CurrentSegmentCount = Segment;
                 CurrentSegmentActual = Segments[CurrentSegmentCount];
                 // Skipping StartDelay when it is zero avoids spending a frame in a state that

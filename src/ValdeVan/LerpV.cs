@@ -123,10 +123,11 @@ namespace ValdeVan
         {
             Timer = T;
             isRunning = true;
+            LoopCount = 0;
             // With no start delay the lerp begins now and the start bool and texture go out at
             // once. Otherwise they go out when the delay ends in Update.
             CurrentState = StartDelay > 0 ? LerpState.StartDelay : LerpState.ActuallyLerping;
-            if (UseSpeed) { TimeToTake = Distance() / TimeToTake; }
+            if (UseSpeed) { TimeToTake = Distance() / Speed; }
             if (CurrentState == LerpState.ActuallyLerping) { DoBooleanAction(false, false, false); }
         }
         private void Start()
@@ -146,7 +147,7 @@ namespace ValdeVan
                 Timer += Time.deltaTime;
                 if (Timer >= SuperStartDelay)
                 {
-                    isRunning = true; Timer = Mathf.Lerp(0, TimeToTake, StartPercentageComplete);
+                    isRunning = true; Timer = Mathf.Lerp(0, TimeToTake, StartPercentageComplete); RunOnStart = false;
                 }
             }
 
@@ -190,6 +191,7 @@ namespace ValdeVan
                         // Snaps to exactly 1 or 0, because the last frame's fraction can overshoot
                         // either end.
                         DoLerp(CurrentState == LerpState.ActuallyLerping ? 1 : 0, false);
+                        bool ForwardEnd = CurrentState == LerpState.ActuallyLerping;
                         if (CurrentState == LerpState.Rewinding && TypeOfLoop == 0) { isRunning = false; }
                         else { Timer = 0; }
                         if (CurrentState == LerpState.ActuallyLerping && !RewindEnabled && TypeOfLoop == 0) { isRunning = false; }
@@ -227,8 +229,6 @@ namespace ValdeVan
                                     if (LoopCount == NumberOfLoops) { isRunning = false; }
                                 }
                             }
-                            // The state change here decides which end callback runs below:
-                            // EndDelay means a forward end, StartDelay a rewind end.
                             CurrentState = CurrentState == LerpState.ActuallyLerping ? LerpState.EndDelay : LerpState.StartDelay;
                         }
                         else if (TypeOfLoop == 1 || TypeOfLoop == 3)
@@ -240,8 +240,10 @@ namespace ValdeVan
                             }
                             CurrentState = LerpState.StartDelay;
                         }
-                        if (LerpEndFunction != null && CurrentState == LerpState.EndDelay) { LerpEndFunction(); }
-                        if (RewindEndFunction != null && CurrentState == LerpState.StartDelay) { RewindEndFunction(); }
+                        // A forward end runs LerpEndFunction and a rewind end RewindEndFunction,
+                        // whatever state the loop type moved on to.
+                        if (LerpEndFunction != null && ForwardEnd) { LerpEndFunction(); }
+                        if (RewindEndFunction != null && !ForwardEnd) { RewindEndFunction(); }
                         // Once the lerp is no longer running, Reset returns the component to the
                         // pool.
                         DoBooleanAction(false, true, isRunning ? false : true);
