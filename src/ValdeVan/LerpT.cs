@@ -128,8 +128,9 @@ namespace ValdeVan
                 CurrentSegmentCount = Segment;
                 CurrentSegmentActual = Segments[CurrentSegmentCount];
                 // Skipping StartDelay when it is zero avoids spending a frame in a state that
-                // would pass through at once.
-                CurrentState = CurrentSegmentActual.StartDelay > 0 ? LerpState.StartDelay : LerpState.ActuallyLerping;
+                // would pass through at once. A start time past 0 is a point in the lerp itself, so
+                // it skips the delay too.
+                CurrentState = CurrentSegmentActual.StartDelay > 0 && Timer == 0 ? LerpState.StartDelay : LerpState.ActuallyLerping;
                 RewindEnabled = false;
             }
             else
@@ -393,6 +394,7 @@ namespace ValdeVan
                     
                     // Snaps to the exact end point (or 0 when rewinding) so the last pose is set
                     // precisely before the overshoot is carried on.
+                    float Overshoot = Timer - CurrentSegmentActual.TimeToTake;
                     Timer = CurrentState == LerpState.Rewinding ? 0 : CurrentSegmentActual.TimeToTake;
                     
                     PositionMove();
@@ -428,7 +430,7 @@ namespace ValdeVan
 
                     // Keeps the overshoot past TimeToTake for the next state. When rewinding,
                     // Timer becomes 0.
-                    Timer -= CurrentState == LerpState.Rewinding ? Timer : CurrentSegmentActual.TimeToTake;                    
+                    Timer = CurrentState == LerpState.Rewinding ? 0 : Overshoot;
                     if (CurrentState != LerpState.ClosingLoop)
                     {
                         CurrentState = LerpState.EndDelay;
@@ -680,6 +682,7 @@ namespace ValdeVan
                 
                 switch (CurrentSegmentActual.positionInterpolation)
                 {
+                    case PositionInterpolation.None:
                     case PositionInterpolation.Linear:
                         Target.rotation = Quaternion.LookRotation((CurrentSegmentActual.EndPosition - CurrentSegmentActual.StartPosition).normalized);
                         break;

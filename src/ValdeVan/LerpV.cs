@@ -124,9 +124,9 @@ namespace ValdeVan
             Timer = T;
             isRunning = true;
             LoopCount = 0;
-            // With no start delay the lerp begins now and the start bool and texture go out at
-            // once. Otherwise they go out when the delay ends in Update.
-            CurrentState = StartDelay > 0 ? LerpState.StartDelay : LerpState.ActuallyLerping;
+            // With no start delay, or a start time past 0, the lerp begins now and the start bool
+            // and texture go out at once. Otherwise they go out when the delay ends in Update.
+            CurrentState = StartDelay > 0 && T == 0 ? LerpState.StartDelay : LerpState.ActuallyLerping;
             if (UseSpeed) { TimeToTake = Distance() / Speed; }
             if (CurrentState == LerpState.ActuallyLerping) { DoBooleanAction(false, false, false); }
         }
