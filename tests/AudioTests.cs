@@ -103,6 +103,23 @@ namespace UnityScripts.Tests
             return recorder;
         }
 
+        /// <summary>Runs a recorder in a folder of its own, as the current one, and gives the files it wrote there.</summary>
+        private static string[] Record(Action<audiolistenerrecorder> play)
+        {
+            string dir = Directory.CreateTempSubdirectory("audio-rec").FullName;
+            string cwd = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(dir);
+            try
+            {
+                play(Recorder());
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+            }
+            return Directory.GetFiles(dir);
+        }
+
         /// <summary>Lets the recorder's spectrum fill with 4096 samples of sound, then stops it by destroying it.</summary>
         private static void ListenThenDestroy(audiolistenerrecorder recorder)
         {
@@ -230,12 +247,8 @@ namespace UnityScripts.Tests
         public void Recorder_Key8StartsKey9StopsATimestampedWav()
         {
             UseWav(i => (0.5f, -0.5f));
-            string dir = Directory.CreateTempSubdirectory("audio-rec").FullName;
-            string cwd = Directory.GetCurrentDirectory();
-            Directory.SetCurrentDirectory(dir);
-            try
+            string[] files = Record(recorder =>
             {
-                var recorder = Recorder();
                 Key(KeyCode.Alpha8);
                 RunRealtime(0.3f);
                 Key(KeyCode.Alpha9);
@@ -243,23 +256,19 @@ namespace UnityScripts.Tests
                 Key(KeyCode.Alpha8);
                 Scene.RunFrame(Step);
                 Assert.False(recorder.isrecording);
+            });
 
-                string file = Assert.Single(Directory.GetFiles(dir));
-                Assert.Matches(@"System_Audio_\d{4}-\d\d-\d\d_\d\d-\d\d-\d\d-\d{3}\.wav$", file);
-                using (var reader = new WaveFileReader(file))
-                {
-                    Assert.Equal(Rate, reader.WaveFormat.SampleRate);
-                    Assert.Equal(2, reader.WaveFormat.Channels);
-                    Assert.InRange(reader.TotalTime.TotalSeconds, 0.2, 1.0);
-                    ISampleProvider samples = reader.ToSampleProvider();
-                    var first = new float[2];
-                    samples.Read(first);
-                    Assert.Equal(new[] { 0.5f, -0.5f }, first);
-                }
-            }
-            finally
+            string file = Assert.Single(files);
+            Assert.Matches(@"System_Audio_\d{4}-\d\d-\d\d_\d\d-\d\d-\d\d-\d{3}\.wav$", file);
+            using (var reader = new WaveFileReader(file))
             {
-                Directory.SetCurrentDirectory(cwd);
+                Assert.Equal(Rate, reader.WaveFormat.SampleRate);
+                Assert.Equal(2, reader.WaveFormat.Channels);
+                Assert.InRange(reader.TotalTime.TotalSeconds, 0.2, 1.0);
+                ISampleProvider samples = reader.ToSampleProvider();
+                var first = new float[2];
+                samples.Read(first);
+                Assert.Equal(new[] { 0.5f, -0.5f }, first);
             }
         }
 
@@ -268,12 +277,8 @@ namespace UnityScripts.Tests
         public void Recorder_ARestartOrDestroyCompletesTheRunningWav()
         {
             UseWav(i => (0.5f, -0.5f));
-            string dir = Directory.CreateTempSubdirectory("audio-rec").FullName;
-            string cwd = Directory.GetCurrentDirectory();
-            Directory.SetCurrentDirectory(dir);
-            try
+            string[] files = Record(recorder =>
             {
-                var recorder = Recorder();
                 Key(KeyCode.Alpha8);
                 RunRealtime(0.2f);
                 Run(2f);
@@ -281,18 +286,13 @@ namespace UnityScripts.Tests
                 RunRealtime(0.2f);
                 UnityEngine.Object.Destroy(recorder.gameObject);
                 Scene.RunFrame(Step);
+            });
 
-                string[] files = Directory.GetFiles(dir);
-                Assert.Equal(2, files.Length);
-                foreach (string file in files)
-                {
-                    using (var reader = new WaveFileReader(file))
-                        Assert.InRange(reader.TotalTime.TotalSeconds, 0.1, 0.5);
-                }
-            }
-            finally
+            Assert.Equal(2, files.Length);
+            foreach (string file in files)
             {
-                Directory.SetCurrentDirectory(cwd);
+                using (var reader = new WaveFileReader(file))
+                    Assert.InRange(reader.TotalTime.TotalSeconds, 0.1, 0.5);
             }
         }
 
