@@ -238,7 +238,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
+            return ToString(null, null);
         }
 
         /// <summary>As the engine's: the components in the given number format (default F5), invariant when no provider is given.</summary>

@@ -118,7 +118,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
+            return ToString(null, null);
         }
 
         /// <summary>As the engine's: the components in the given number format (default F2), invariant when no provider is given.</summary>
@@ -260,7 +260,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
+            return ToString(null, null);
         }
 
         /// <summary>As the engine's: the components in the given number format (default F2), invariant when no provider is given.</summary>
@@ -401,7 +401,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2}, {3:F2})", x, y, z, w);
+            return ToString(null, null);
         }
 
         /// <summary>As the engine's: the components in the given number format (default F2), invariant when no provider is given.</summary>
