@@ -903,12 +903,12 @@ namespace TORNETEC
 			{
 				// Scroll packets use -1 for unused fields and '▼' for no keyboard key, as in the
 				// other mouse packets.
-				return EnqueueRemotePacket(inputRemoteMouse, inputMouseScrollDelta, (short)-1, (short)-1, (short)-1, (char)'▼', (short)-1);
+				return EnqueueRemotePacket(inputRemoteMouse, inputMouseScrollDelta, -1, -1, -1, '▼', -1);
 			}
 
 			private bool EnqueueMousePositionOnly(Vector2 inputRemoteMouse)
 			{
-				return EnqueueRemotePacket(inputRemoteMouse, new Vector2(-1,-1), (short)-1, (short)-1, (short)-1, (char)'▼', (short)-1);
+				return EnqueueRemotePacket(inputRemoteMouse, new Vector2(-1,-1), -1, -1, -1, '▼', -1);
 			}
 
 			private bool EnqueueMouseButton(Vector2 inputRemoteMouse, FMMouseEventType inputMouseEventType, int inputMouseClick)
@@ -953,26 +953,26 @@ namespace TORNETEC
 						break;
 					case FMMouseEventType.LeftMouseDragged:
 						buttonNumber = 0;
-						keyState = (short)-1;
+						keyState = -1;
 						mouseEventType = (short)inputMouseEventType;
 						break;
 					case FMMouseEventType.RightMouseDragged:
 						buttonNumber = 1;
-						keyState = (short)-1;
+						keyState = -1;
 						mouseEventType = (short)inputMouseEventType;
 						break;
 					case FMMouseEventType.OtherMouseDragged:
 						buttonNumber = 2;
-						keyState = (short)-1;
+						keyState = -1;
 						mouseEventType = (short)inputMouseEventType;
 						break;
 				}
 				// Windows gets the key state in that field, macOS gets the event type. Any other
 				// OS queues nothing and returns false.
 				if (fmDesktopSystemOS == FMDesktopSystemOS.WIN)
-					return EnqueueRemotePacket(inputRemoteMouse, mouseScroll, buttonNumber, keyState, (short)inputMouseClick, (char)'▼', (short)-1);
+					return EnqueueRemotePacket(inputRemoteMouse, mouseScroll, buttonNumber, keyState, (short)inputMouseClick, '▼', -1);
 				else if (fmDesktopSystemOS == FMDesktopSystemOS.OSX)
-					return EnqueueRemotePacket(inputRemoteMouse, mouseScroll, buttonNumber, mouseEventType, (short)inputMouseClick, (char)'▼', (short)-1);
+					return EnqueueRemotePacket(inputRemoteMouse, mouseScroll, buttonNumber, mouseEventType, (short)inputMouseClick, '▼', -1);
 				return false;
 			}
 
@@ -1028,9 +1028,9 @@ namespace TORNETEC
 				var viewerPacket = new FMRemoteDesktopPacket.RemotePacket(
 					remoteMouse,
 					new Vector2(-1,-1),
-					(short)-1,
-					(short)-1,
-					(short)-1,
+					-1,
+					-1,
+					-1,
 					(char)keyCode,
 					(short)keyState);
 
