@@ -112,37 +112,37 @@ namespace ValdeVan {
 							
 								// Components past the second default to 0, so a Vector2 string
 								// fills only X and Y and Vector3 leaves W at 0.
-								float Z1 = 0; float W1 = 0;
-								float X2 = float.Parse(StartArray[0], CultureInfo.InvariantCulture); float Y2 = float.Parse(StartArray[1], CultureInfo.InvariantCulture);
+								float StartZ = 0; float StartW = 0;
+								float StartX = float.Parse(StartArray[0], CultureInfo.InvariantCulture); float StartY = float.Parse(StartArray[1], CultureInfo.InvariantCulture);
 						       if (StartArray.Length > 2) {
-													Z1 = float.Parse(StartArray[2], CultureInfo.InvariantCulture);
+													StartZ = float.Parse(StartArray[2], CultureInfo.InvariantCulture);
                                         } if (StartArray.Length > 3) {
-													W1 = float.Parse(StartArray[3], CultureInfo.InvariantCulture);
+													StartW = float.Parse(StartArray[3], CultureInfo.InvariantCulture);
 								}
-								float X3 = float.Parse(EndArray[0], CultureInfo.InvariantCulture); float Y3 = float.Parse(EndArray[1], CultureInfo.InvariantCulture);
-								float Z2 = 0; float W2 = 0;
+								float EndX = float.Parse(EndArray[0], CultureInfo.InvariantCulture); float EndY = float.Parse(EndArray[1], CultureInfo.InvariantCulture);
+								float EndZ = 0; float EndW = 0;
 								if (EndArray.Length > 2) {
-									Z2 = float.Parse(EndArray[2], CultureInfo.InvariantCulture);
+									EndZ = float.Parse(EndArray[2], CultureInfo.InvariantCulture);
 								} if (EndArray.Length > 3) {
-									W2 = float.Parse(EndArray[3], CultureInfo.InvariantCulture);
+									EndW = float.Parse(EndArray[3], CultureInfo.InvariantCulture);
 								}
 
                        if (TypeCollect == AllowedTypes[4]) { //Vector2
-									TempValue.LerpData.startVector2 = new Vector2(X2, Y2);
-									TempValue.LerpData.endVector2 = new Vector2(X3, Y3);
+									TempValue.LerpData.startVector2 = new Vector2(StartX, StartY);
+									TempValue.LerpData.endVector2 = new Vector2(EndX, EndY);
                        //Vector3, needed for transform related lerps.
                        }else if (TypeCollect == AllowedTypes[5]) {   
-									TempValue.LerpData.startVector3 = new Vector3(X2, Y2, Z1);
-									TempValue.LerpData.endVector3 = new Vector3(X3, Y3, Z2);
+									TempValue.LerpData.startVector3 = new Vector3(StartX, StartY, StartZ);
+									TempValue.LerpData.endVector3 = new Vector3(EndX, EndY, EndZ);
                        }else if (TypeCollect == AllowedTypes[6]) { //Vector4
-									TempValue.LerpData.startVector4 = new Vector4(X2, Y2, Z1, W1);
-									TempValue.LerpData.endVector4 = new Vector4(X3, Y3, Z2, W2);
+									TempValue.LerpData.startVector4 = new Vector4(StartX, StartY, StartZ, StartW);
+									TempValue.LerpData.endVector4 = new Vector4(EndX, EndY, EndZ, EndW);
 							}else if (TypeCollect == AllowedTypes[7]) { //Quaternion
-									TempValue.LerpData.startQuaternion = new Quaternion(X2, Y2, Z1, W1);
-									TempValue.LerpData.endQuaternion = new Quaternion(X3, Y3, Z2, W2);
+									TempValue.LerpData.startQuaternion = new Quaternion(StartX, StartY, StartZ, StartW);
+									TempValue.LerpData.endQuaternion = new Quaternion(EndX, EndY, EndZ, EndW);
 							}else if (TypeCollect == AllowedTypes[8]) { //For the love of god why?
-									TempValue.LerpData.startColour = new Color(X2, Y2, Z1, W1);
-									TempValue.LerpData.endColour = new Color(X3, Y3, Z2, W2);							
+									TempValue.LerpData.startColour = new Color(StartX, StartY, StartZ, StartW);
+									TempValue.LerpData.endColour = new Color(EndX, EndY, EndZ, EndW);							
 							}
 						}
 			}
