@@ -286,9 +286,9 @@ namespace ValdeVan {
 			    public static void Start<T>(T startValue, T endValue, float TimeToTake, Action<T> Progress, params LerpSettings[] Options) where T : struct{
 						ValdeVan.Lerp.CheckFactorySpawned(0);
 						int TempType = 0;
-						    Type T1 = startValue.GetType();
+						    Type StartType = startValue.GetType();
 						for (int i = 0; i < AllowedTypes.Length; i++) {
-								if (T1 == AllowedTypes[i]) {
+								if (StartType == AllowedTypes[i]) {
 										// TypeToLerp is taken as the AllowedTypes index plus one,
 										// so the enum order must match the array; an unlisted type
 										// leaves 0. Setting i to 100 ends the loop on the first
@@ -424,8 +424,7 @@ namespace ValdeVan {
 			    /// set.
 			    /// </summary>
 			    public static void StartReservedV<T>(LerpV Lerp, Action<T> Progress, T TypeHelper, params LerpSettings[] Options) where T : struct {
-						T TypeHelperZ = TypeHelper;
-						Type TypeOf = TypeHelperZ.GetType();
+						Type TypeOf = TypeHelper.GetType();
 						SetAction<T>(Lerp, Progress, TypeOf);
 						// ApplyOptions writes to TempValue, so it is pointed at Lerp first.
 						TempValue = Lerp;

@@ -52,7 +52,7 @@ namespace ValdeVan
         private float MinTemp = 0;
         private float MaxTemp = 0;
 
-        private AnimationCurve TempCurve1;
+        private AnimationCurve TempCurve;
 
         public UnityEvent EndOfLerp = new UnityEvent();
         public UnityEvent EndOfLerpRewind = new UnityEvent();
@@ -417,9 +417,9 @@ namespace ValdeVan
                             }
                             // A new curve is built every frame, so receivers can keep it without
                             // it being changed later.
-                            TempCurve1 = new AnimationCurve(tempKeyFrames);
+                            TempCurve = new AnimationCurve(tempKeyFrames);
                             if (DoesCheckTarget == true && LerpData.returnCurve.Target is UnityEngine.Object && LerpData.returnCurve.Target.Equals(null)) { LerpData.returnCurve = null; return; }
-                            LerpData.returnCurve(TempCurve1);
+                            LerpData.returnCurve(TempCurve);
                         }
                     }
                     break;
@@ -464,7 +464,7 @@ namespace ValdeVan
                 Interpolation = TypeOfInterpolation.Lerp;
                 CurrentState = LerpState.StartDelay;
                 LerpCurve = null;
-                TempCurve1 = null;
+                TempCurve = null;
                 LerpEndFunction = null;
                 RewindEndFunction = null;
                 DoesCheckMoreThanOneType = false;
