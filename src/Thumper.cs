@@ -214,7 +214,7 @@ public class Thumper: MonoBehaviour {
                         if (Physics.Linecast(SightPoint.position, UnitsInRange[i].transform.position, out Hit, All, QueryTriggerInteraction.Ignore))
                         {
                             /// feel that there is a better to check this... as if some will be unexpected effect(Like the target will swtich sometimes)
-                            if (Hit.collider.gameObject != UnitsInRange[i])
+                            if (Hit.collider.transform.root != UnitsInRange[i].transform.root)
                             {
                                 TempInSight[i] = true;
                             }
@@ -233,7 +233,7 @@ public class Thumper: MonoBehaviour {
                             if (Physics.Linecast(SightPoint.position, UnitsInRange[i].transform.position, out Hit, All, QueryTriggerInteraction.Ignore))
                             {
                                 /// feel that there is a better to check this... as if some will be unexpected effect(Like the target will swtich sometimes)
-                                if (Hit.collider.gameObject != UnitsInRange[i])
+                                if (Hit.collider.transform.root != UnitsInRange[i].transform.root)
                                 {
                                     TempInSight[i] = true;
                                 }

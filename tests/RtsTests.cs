@@ -216,17 +216,22 @@ namespace UnityScripts.Tests
         }
 
         // A wall hides the nearer hostile; it stays ignored on the next refresh, when nothing has moved.
+        // The farther hostile's own part stands in the line of sight to its pivot, and it is still seen.
         [Fact]
         public void TheTurretTargetsOnlyHostilesInSight()
         {
             Thumper thumper = Turret(Vector3.zero, Prefabs());
             Box3(Make("Wall", new Vector3(5, 0, 0)), new Vector3(1, 10, 10));
             Enemy(new Vector3(10, 0, 0));
-            Enemy(new Vector3(0, 0, 15), 1000);
+            Health far = Enemy(new Vector3(0, 0, 15), 1000);
+            GameObject plate = Make("Plate", new Vector3(0, 0, -2), far.transform);
+            Box3(plate, new Vector3(1, 2, 1));
+            plate.AddComponent<Health>().MaxHealth = 1000;
             Run(2.5f);
             Near(Vector3.forward, -thumper.Turret.forward);
             Run(2f);
             Near(Vector3.forward, -thumper.Turret.forward);
+            Assert.True(far.currentHealth < 1000);
         }
 
         // Job 15: the shot passes through a player unit and hits the enemy behind it.
